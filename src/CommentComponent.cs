@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CommentComponent : MonoBehaviour
+{
+    [TextArea(3, 50)]
+    public string Comment;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class TutorialStageInfo
+{
+    public string tutorialCodeName;
+    public string tutorialHintText;
+}
