@@ -2,8 +2,6 @@
  * Holds inspector settings only: a coin prefab and two spacing values.
  */
 using UnityEngine;
-using Pathfinding.Serialization.JsonFx;
-using Pathfinding;
 
 public class BezierCoin : MonoBehaviour
 {

@@ -13,12 +13,12 @@ public class GachaSaver
 		}
 		else if (rewardItemController.item.type == ItemType.GOLD)
 		{
-			int goldValue = SaveGameController.instance.GetGoldValue();
+			long goldValue = SaveGameController.instance.GetGoldValue();
 			SaveGameController.instance.SaveGoldValue(goldValue + reward.value);
 		}
 		else if (rewardItemController.item.type == ItemType.ENERGY_MAX)
 		{
-			int maxEnergyValue = SaveGameController.instance.GetMaxEnergyValue();
+			long maxEnergyValue = SaveGameController.instance.GetMaxEnergyValue();
 			SaveGameController.instance.SaveMaxEnergyValue(maxEnergyValue + reward.value);
 		}
 		else if (rewardItemController.item.type == ItemType.ENERGY)
@@ -30,7 +30,7 @@ public class GachaSaver
 		}
 		else if (rewardItemController.item.type == ItemType.SCRAP)
 		{
-			int scrapValue = SaveGameController.instance.GetScrapValue();
+			long scrapValue = SaveGameController.instance.GetScrapValue();
 			SaveGameController.instance.SaveScrapValue(scrapValue + reward.value);
 		}
 		else if (rewardItemController.item.type == ItemType.BLUEPRINT)

@@ -196,7 +196,7 @@ public class GliderPart : MonoBehaviour
     }
 
     //Event when part was collide 
-    public void OnPartCollided(float collisionForce, Vector3 collisionNormal, CollisionType collisionType)
+    public void OnPartCollided(float collisionForce, Vector3 collisionNormal, CollisionType collisionType = CollisionType.Simple)
     {
         if (!isDestroyed)
         {

@@ -436,7 +436,7 @@ public class MainMenuController : MonoBehaviour
 
 			trolleysController.OnSwitchedToTopLevel();
 
-			mainMenuCanvas.OnCanvasExit();
+			mainMenuCanvas.OnCanvasExit(false);
 
 			wasPlayButtonClicked = true;
 			StartCoroutine(OnFogShift(1.2f, 0.6f, RenderSettings.fogColor, initFogStartDistance, initFogEndDistance));

@@ -106,7 +106,7 @@ public class PostcardController : MonoBehaviour {
 
             GameObject symbol = UIHelper.SwapSymbol(newReward.transform, "Symbol", rewards[i].item);
 
-            if (rewards[i].item.GetComponent<ItemControllerComponent>().item.type == Item.ItemType.CHARACTER_EVOLUTION) {
+            if (rewards[i].item.GetComponent<ItemControllerComponent>().item.type == ItemType.CHARACTER_EVOLUTION) {
                 UIHelper.SetEvolutionUILook(newReward, rewards[i].item.name);
             }
             else {

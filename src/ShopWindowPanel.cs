@@ -110,7 +110,7 @@ public class ShopWindowPanel : MonoBehaviour
 				//VirtualCurrencyPack model
 				VirtualCurrencyPack item = (VirtualCurrencyPack)StoreInfo.GetItemByItemId(itemID);
 				
-				shopItem.transform.SwapSymbol("Symbol","ShopImages/"+itemID);
+				UIHelper.SwapSymbol(shopItem.transform, "Symbol","ShopImages/"+itemID);
 				
 				shopItem.transform.Find("ItemNameText").GetComponent<Text>().text = item.CurrencyAmount + " " + LanguageManager.Instance.GetTextValue("CURRENCY." + item.CurrencyItemId);
                 SwapFonts.SwapFontsOnSpecificComponent(shopItem.transform.Find("ItemNameText").gameObject, 0.8f, string.Empty);
@@ -135,7 +135,7 @@ public class ShopWindowPanel : MonoBehaviour
                 }
 
 
-                shopItem.transform.SwapSymbol("Symbol", (!isPartItem)?("ShopImages/"+itemID):("GliderPartImages/" + selectedPart));
+                UIHelper.SwapSymbol(shopItem.transform, "Symbol", (!isPartItem)?("ShopImages/"+itemID):("GliderPartImages/" + selectedPart));
 
                 string secondValue = (LanguageManager.Instance.GetTextValue("CURRENCY." + itemList[i][5]));
                 if (itemList[i][5] == ItemType.PART.ToString() && amountGained == 1)

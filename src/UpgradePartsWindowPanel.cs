@@ -165,7 +165,7 @@ public class UpgradePartsWindowPanel : MonoBehaviour
                 partInfoPanel.transform.Find("Stat4/StatLabelTf").GetComponent<Text>().text = LanguageManager.Instance.GetTextValue ("Stats.Radius");
                 if (showUpgradeStatsAnimation)
                 {
-                    partInfoPanel.transform.Find("Stat1/Chart").GetComponent<ChartStatsController>().ShowUpgradeAnimation();
+                    partInfoPanel.transform.Find("Stat4/Chart").GetComponent<ChartStatsController>().ShowUpgradeAnimation();
                 }
                 else
                 {

@@ -1,0 +1,9 @@
+public enum BoostType
+{
+	SpeedBoost,
+	MagnetBoost,
+	WindBoost,
+	FireBoost,
+	ElectricBoost,
+	WaterBoost
+}

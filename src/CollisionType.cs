@@ -1,0 +1,7 @@
+public enum CollisionType
+{
+	Simple,
+	Hit,
+	Fire,
+	Water
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class DataGliderAlphaTexture
+{
+	public string GliderAlphaTextureBase64 = string.Empty;
+}

@@ -1,0 +1,9 @@
+public enum EMenuPanels
+{
+	Menu_Select,
+	Menu_Build,
+	Menu_Shop,
+	Menu_Club,
+	Menu_Upgrade,
+	Menu_Options
+}

@@ -1,0 +1,5 @@
+public enum EnvironmentDamagebleType
+{
+	Fire,
+	Water
+}

@@ -1,0 +1,6 @@
+public enum GameCharacter
+{
+	Emily,
+	Lawrence,
+	Ulula
+}

@@ -1,0 +1,10 @@
+public enum GliderSlotGroup
+{
+	None,
+	FrontLeftWings,
+	FrontRightWings,
+	BackLeftWings,
+	BackRightWings,
+	BackStabilizers,
+	Boosters
+}

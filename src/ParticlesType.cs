@@ -1,0 +1,8 @@
+public enum ParticlesType
+{
+	Fire,
+	Smoke,
+	Hit,
+	Water,
+	Wet
+}

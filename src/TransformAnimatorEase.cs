@@ -1,0 +1,6 @@
+public enum TransformAnimatorEase
+{
+	LINEAR,
+	EASEIN,
+	EASEOUT
+}

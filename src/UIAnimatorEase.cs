@@ -1,0 +1,6 @@
+public enum UIAnimatorEase
+{
+	LINEAR,
+	EASEIN,
+	EASEOUT
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine's ContactPoint: one contact of a collision, the normal pointing toward this body.
+namespace UnityEngine
+{
+	public struct ContactPoint
+	{
+		internal Vector3 m_Point;
+		internal Vector3 m_Normal;
+		internal Collider m_ThisCollider;
+		internal Collider m_OtherCollider;
+
+		public Vector3 point { get { return m_Point; } }
+		public Vector3 normal { get { return m_Normal; } }
+		public Collider thisCollider { get { return m_ThisCollider; } }
+		public Collider otherCollider { get { return m_OtherCollider; } }
+	}
+}

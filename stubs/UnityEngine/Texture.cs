@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine's Texture: base of textures, with a size in pixels.
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+		public virtual int width { get { return 0; } }
+		public virtual int height { get { return 0; } }
+	}
+}
