@@ -156,6 +156,28 @@ namespace UnityEngine
 			}
 		}
 
+		// As the engine's serializer leaves a new script component: the fields it saves are never null.
+		internal static void FillSerializedDefaults(object o, int depth)
+		{
+			for (Type t = o.GetType(); t != null && t != typeof(object) && !IsCoreBase(t) && t.Assembly != Runtime.EngineAssembly; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !IsSerializable(ft, true) || typeof(Object).IsAssignableFrom(ft) || ft.IsValueType) continue;
+					object v = f.GetValue(o);
+					if (v == null)
+					{
+						if (ft == typeof(string)) v = "";
+						else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+						else if (depth < MaxDepth) v = CreateInstance(ft);
+						f.SetValue(o, v);
+					}
+					if (v != null && !(v is string) && !ft.IsArray && !(v is IList) && depth < MaxDepth) FillSerializedDefaults(v, depth + 1);
+				}
+			}
+		}
+
 		static bool IsSerializable(Type t, bool allowCollection)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string)) return true;

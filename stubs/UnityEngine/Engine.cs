@@ -2,6 +2,8 @@
 // record, the player loop, device input). Only the host program and tests call this.
 using System;
 using System.IO;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -31,6 +33,7 @@ namespace UnityEngine
 		public static void DefinePrefab(string path, Func<GameObject> build) { Runtime.DefinePrefab(path, build); }
 		public static void RegisterAsset(string path, Object asset) { Runtime.RegisterAsset(path, asset); }
 		public static void Step(float dt) { Runtime.Step(dt); }
+		public static List<GameObject> Roots() { return Runtime.LiveObjects().Where(go => go.transform.parent == null).ToList(); }
 
 		public static void SetTouches(params Touch[] touches) { Input.s_Touches = touches ?? new Touch[0]; }
 		public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }

@@ -75,6 +75,7 @@ namespace UnityEngine
 		{
 			if (componentType == typeof(RectTransform) || componentType == typeof(Transform)) return Runtime.MakeRectTransform(this, componentType);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			if (componentType.Assembly != Runtime.EngineAssembly) Cloner.FillSerializedDefaults(c, 0);
 			Runtime.AttachComponent(this, c);
 			return c;
 		}
