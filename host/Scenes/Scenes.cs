@@ -9,6 +9,15 @@ namespace Host
 		{
 			Engine.RegisterScene("Loading", Loading);
 			Engine.DefinePrefab("DialogWindow", DialogWindow);
+			Engine.RegisterScene("MainMenu", MainMenu);
+			Engine.DefinePrefab("Host/Trolley", Trolley);
+			Engine.DefinePrefab("Host/PhotoStudio", PhotoStudio);
+			Engine.DefinePrefab("Host/PartButton", PartButton);
+			Engine.DefinePrefab("Host/ShopItem", ShopItem);
+			Engine.DefinePrefab("Host/ListSelector", ListSelector);
+			Engine.DefinePrefab("Host/RankItem", RankItem);
+			Engine.DefinePrefab("Host/GachaCanvas", GachaCanvas);
+			ResourcePrefabs();
 		}
 	}
 }
