@@ -167,7 +167,6 @@ namespace Host
 			fade.timeInSeconds = 0.5f;
 			fade.isReverse = false;
 			fade.autoStart = true;
-			Fill(canvasObject);
 		}
 	}
 }

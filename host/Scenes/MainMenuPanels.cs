@@ -54,6 +54,9 @@ namespace Host
 			select.mainMenuController = controller;
 			select.particlesGold = gold;
 			select.particlesSmoke = smoke;
+			select.dotEnabled = Named<Sprite>("DotEnabled");
+			select.dotDisabled = Named<Sprite>("DotDisabled");
+			select.dotLocked = Named<Sprite>("DotLocked");
 			UI("SelectionDots", panel.transform);
 			select.dotTemplate = (RectTransform)Image("DotTemplate", panel.transform, false).transform;
 			Button locked = Button("LockedSlot", panel.transform, select, "OnLockedSlotButtonClicked");
@@ -364,6 +367,7 @@ namespace Host
 			LeaderboardController board = club.leaderboard = boardPanel.AddComponent<LeaderboardController>();
 			board.scrollView = ScrollView("Ranking", boardPanel.transform);
 			board.rankItemPrefab = HostPrefab("RankItem");
+			board.defaultAvatar = Named<Sprite>("DefaultAvatar");
 			board.playerRank = UI("PlayerRank", boardPanel.transform);
 			foreach (string text in new[] { "tfPosition", "tfName", "tfScore" })
 				Text(text, board.playerRank.transform);
