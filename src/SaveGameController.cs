@@ -103,7 +103,7 @@ public class SaveGameController : MonoBehaviour {
 		PlayerPrefs.SetString("ProjectV.OpenShopWindow", string.Empty);
 		PlayerPrefs.SetInt("ProjectV.OpenAdvantureClub", 0);
 		PlayerPrefs.SetString("ProjectV.SelectedCountry", string.Empty);
-		PlayerPrefs.SetString("ProjectV.CurrentSelectedPartCodeName", string.Empty);
+		PlayerPrefs.DeleteKey("ProjectV.CurrentSelectedPartCodeName");
 		PlayerPrefs.SetInt("ProjectV.CurrentSelectedCategory", 0);
 	}
 

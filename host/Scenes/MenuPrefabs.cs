@@ -17,8 +17,9 @@ namespace Host
 		{
 			GameObject trolley = Go("Trolley");
 			Animation rolls = trolley.AddComponent<Animation>();
-			foreach (string clip in new[] { "MechanizmGlownyLewo", "MechanizmGlownyPrawo", "MechanizmGlownyDol" })
-				rolls.AddClip(clip, 1);
+			rolls.AddClip("MechanizmGlownyLewo", 1).SetPositionCurve(Vector3.zero, new Vector3(-10, 0, 0));
+			rolls.AddClip("MechanizmGlownyPrawo", 1).SetPositionCurve(Vector3.zero, new Vector3(10, 0, 0));
+			rolls.AddClip("MechanizmGlownyDol", 1);
 			Transform gear = Go("DummyZebatkaGlowna", Go("wozekGlowny", Go("DummyPunktCentralny", trolley.transform).transform).transform).transform;
 			TransformRotationAnimator turn = gear.gameObject.AddComponent<TransformRotationAnimator>();
 			turn.valueTo = new Vector3(0, 0, 360);

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's legacy Animation: named clips with lengths (the host adds them with AddClip),
+// Stand-in for the Unity engine's legacy Animation: named clips with lengths (the host adds them with AddClip)
+// and their position curves,
 // played in scaled time at their speed; a clip that is not looping stops and rewinds past its end.
 using System;
 using System.Collections.Generic;
@@ -82,8 +83,12 @@ namespace UnityEngine
 		// The fade is not blended: the clip takes over at once.
 		public void CrossFade(string animation) { Play(animation); }
 
-		// Poses are not evaluated here, so sampling has nothing to apply.
-		public void Sample() { }
+		// Applies the pose of every enabled clip at its current time.
+		public void Sample()
+		{
+			foreach (AnimationState s in States().Values)
+				if (s.enabled) s.m_Clip.Apply(transform, s.normalizedTime);
+		}
 
 		void Step(float dt)
 		{
@@ -91,6 +96,7 @@ namespace UnityEngine
 			{
 				if (!s.enabled) continue;
 				s.time += dt * s.speed;
+				s.m_Clip.Apply(transform, s.normalizedTime);
 				if (s.m_Clip.isLooping) continue;
 				if ((s.speed >= 0f && s.time >= s.length) || (s.speed < 0f && s.time <= 0f))
 				{
