@@ -70,11 +70,19 @@ namespace Host
 			}
 		}
 
+		// Sent during the next frame, as the engine's event system does from its Update: what a handler destroys is gone
+		// before the frame after it runs.
 		static void Pointer<T>(string path, ExecuteEvents.EventFunction<T> handler) where T : IEventSystemHandler
 		{
 			GameObject go = Require(path);
 			if (!go.activeInHierarchy) throw new InvalidOperationException(path + " is not active");
-			ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), handler);
+			Action<float> send = null;
+			send = dt =>
+			{
+				EngineHooks.frameStep -= send;
+				ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), handler);
+			};
+			EngineHooks.frameStep += send;
 		}
 
 		// A finger (and the mouse) from one point to another over the given time, a frame a step.
@@ -112,9 +120,21 @@ namespace Host
 				if (root.name != parts[0]) continue;
 				Transform t = root.transform;
 				for (int i = 1; i < parts.Length && t != null; i++)
-					t = t.Find(parts[i]);
+					t = Child(t, parts[i]);
 				if (t != null) return t.gameObject;
 			}
+			return null;
+		}
+
+		// "Name[n]" is the n-th child of that name (from 0): list items cloned from one prefab share it.
+		static Transform Child(Transform t, string name)
+		{
+			int open = name.LastIndexOf('[');
+			if (open < 0 || !name.EndsWith("]")) return t.Find(name);
+			int index = int.Parse(name.Substring(open + 1, name.Length - open - 2));
+			string childName = name.Substring(0, open);
+			for (int i = 0; i < t.childCount; i++)
+				if (t.GetChild(i).name == childName && index-- == 0) return t.GetChild(i);
 			return null;
 		}
 

@@ -58,6 +58,7 @@ public class ShopWindowPanel : MonoBehaviour
         partsToolboxPanelController.SetListSelectorEnabled(true);
 
         partsToolboxPanelController.OnRefreshPartScrollView(true);
+        OnRefreshScrollLists(true);
     }
 
 	public void OnSetMainMenuController(MainMenuController newController)

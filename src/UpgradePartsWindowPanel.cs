@@ -393,7 +393,7 @@ public class UpgradePartsWindowPanel : MonoBehaviour
 
             if (boost as BoostImpulsableController != null) {
                 var boostImpulsable = boost as BoostImpulsableController;
-                partInfoPanel.transform.Find ("Stat4/Chart").GetComponent<ChartStatsController> ().SetSimulation (XMLGameConfigReader.GetPartStatistics () ["fieldRadius"], boostImpulsable.GetSimulatedRadius (equipment [selectedPart].PartFusionLevel, equipment [selectedPart].PartEvolutionLevel + 1)); 
+                partInfoPanel.transform.Find ("Stat4/Chart").GetComponent<ChartStatsController> ().SetSimulation (XMLGameConfigReader.GetPartStatistics () ["fieldRadius"], boostImpulsable.GetSimulatedRadius (0, equipment [selectedPart].PartEvolutionLevel + 1)); 
             }
         }
         else 
