@@ -123,7 +123,7 @@ public class TimeBonusController : MonoBehaviour
 				float progress = (float)(deltaOffset.TotalSeconds / (float)(minutesForGachaReward * 60f));
 
 				if (OnRequiredTimeForGachaChanged != null)
-					OnRequiredTimeForGachaChanged(((int)Mathf.FloorToInt((float)(secsLeft / 3600f))).ToString("00") + ":" + ((int)Mathf.FloorToInt((float)((secsLeft / 60f) % 60f))).ToString("00") + ":" + (secsLeft % 60).ToString("00"), progress);
+					OnRequiredTimeForGachaChanged(((int)Mathf.FloorToInt((float)(secsLeft / 3600f))).ToString("00") + ":" + ((int)Mathf.FloorToInt((float)((secsLeft / 60f) % 60f))).ToString("00") + ":" + ((int)(secsLeft % 60)).ToString("00"), progress);
 			}
 		}
 	}

@@ -333,6 +333,7 @@ namespace Host
 			foreach (string name in new[] { "Leaderboards", "Achievements", "Blueprints", "Geolocation" })
 				Button(name + "Button", panel.transform, club, "On" + name + "ButtonClicked");
 			Button("QRCodeButton", panel.transform, club, "OnQRCodeScannerButtonClicked");
+			Button("GetAchievementButton", panel.transform, club, "OnGetAchievementButtonClicked");
 
 			GachaRewardController gacha = club.gachaRewardController = Add<GachaRewardController>("GachaRewards", panel.transform);
 			gacha.gachaPrefab = HostPrefab("GachaCanvas");

@@ -111,6 +111,9 @@ namespace Host
 			controller.starBoxContainer = UI("StarBoxContainer", gacha.transform).transform;
 			Add<MeshRenderer>("StarBox", controller.starBoxContainer);
 			Button("OkButton", gacha.transform, controller, "OnOkClick");
+			// placed in front of an orthographic camera (the selfie zone)
+			foreach (string particles in new[] { "ChestParticles", "BackParticles" })
+				Add<ParticleSystem>(particles, gacha.transform);
 			AnimatorController chest = new AnimatorController();
 			chest.AddState("ChestIdle", 1, true);
 			chest.AddState("ChestOpen", 4).AddEvent(3.5f, "OnAnimationReady");

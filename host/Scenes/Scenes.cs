@@ -10,6 +10,9 @@ namespace Host
 			Engine.RegisterScene("Loading", Loading);
 			Engine.DefinePrefab("DialogWindow", DialogWindow);
 			Engine.RegisterScene("MainMenu", MainMenu);
+			Engine.RegisterScene("Geolocation", Geolocation);
+			Engine.RegisterScene("QRCodeReader", QRCodeReader);
+			Engine.RegisterScene("SelfieZone", SelfieZone);
 			Engine.DefinePrefab("Host/Trolley", Trolley);
 			Engine.DefinePrefab("Host/PhotoStudio", PhotoStudio);
 			Engine.DefinePrefab("Host/PartButton", PartButton);
