@@ -687,8 +687,8 @@ public class MenuTutorialController : MonoBehaviour
         float currentTime = 0.0f;
         float animTime = 0.25f;
 
-        float initXValue = direction > 0.0f ? 1.0f : 0.0f;
-        float finalXValue = direction > 0.0f ? 0.0f : 1.0f;
+        float initXValue = direction > 0.0f ? 0.0f : 1.0f;
+        float finalXValue = direction > 0.0f ? 1.0f : 0.0f;
 
         do
         {

@@ -11,19 +11,22 @@ namespace Host
 	{
 		static readonly string[] MenuCountries = { "00Tutorial", "01Germany", "02Switzerland", "03France", "05Japan", "06England" };
 
-		// Stage code (see MenuTutorialController) and the localization key of its hint.
+		// Stage code (see MenuTutorialController) and the localization key of its hint; the tutorial runs on the
+		// return from 00Tutorial, which lands on the build floor.
 		static readonly string[,] MenuTutorialStages =
 		{
+			{ "info_E", "Tutorial.Welcome" },
 			{ "info_L", "Tutorial.Lawrence" },
-			{ "waitforbutton_BuildButton_C", "Tutorial.BuildButton" },
-			{ "delay_1.5", "" },
-			{ "waitforgliderslotselect_FrontLeftWings0_C", "Tutorial.SelectSlot" },
+			{ "addgold_200", "" },
+			{ "point_ShopButton_R", "Tutorial.Shop" },
+			{ "delay_1", "" },
+			{ "waitforgliderslotselect_FrontLeftWings0_A", "Tutorial.SelectSlot" },
 			{ "addpart_BW.Slipper_2", "" },
 			{ "waitforbutton_BW.Slipper_C", "Tutorial.PickPart" },
-			{ "info_E", "Tutorial.GliderReady" },
+			{ "info_U", "Tutorial.GliderReady" },
 			{ "save", "" },
 			{ "waitforbutton_PlayButton_C", "Tutorial.PlayButton" },
-			{ "waitforbutton_PlayFromStartButton_C", "Tutorial.SelectCountry" },
+			{ "waitforbutton_PlayFromStartButton_B", "Tutorial.SelectCountry" },
 			{ "save", "" },
 			{ "stop", "" },
 		};

@@ -271,7 +271,8 @@ namespace Host
 			Button("PlayButton", play.challengeTemplate, null, null);
 
 			ChaptersMenuController chapters = play.chaptersMenu = Add<ChaptersMenuController>("Chapters", panel.transform);
-			chapters.chapterButtons = Enumerable.Range(0, 4).Select(i =>
+			// as many chapter buttons as the longest country has chapters: a button past a country's last chapter would start it there
+			chapters.chapterButtons = Enumerable.Range(0, MenuCountries.Max(ChapterCount)).Select(i =>
 			{
 				Button chapter = Button("Chapter" + i, chapters.transform, null, null);
 				Pulse(chapter.gameObject);

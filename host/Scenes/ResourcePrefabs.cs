@@ -29,7 +29,7 @@ namespace Host
 				("S.Volatus", 0.3f, 0.4f, 0.8f, 0, 110, 1), ("S.Falcon", 0.28f, 0.4f, 0.9f, 0, 100, 1) };
 			// boost: component, power (speed: push along the booster; magnet: pull speed; wind: push of a driven wind), fuel, use per second, field radius
 			var boosts = new (string name, BoostType type, Type component, float power, float fuel, float usage, float radius)[] {
-				("speedBoost", BoostType.SpeedBoost, typeof(BoostBaseController), 12, 40, 10, 0),
+				("speedBoost", BoostType.SpeedBoost, typeof(BoostBaseController), 20, 40, 10, 0),
 				("magnetBoost", BoostType.MagnetBoost, typeof(MagnetBoost), 20, 50, 10, 12),
 				("windBoost", BoostType.WindBoost, typeof(WindBoost), 15, 50, 10, 15),
 				("fireBoost", BoostType.FireBoost, typeof(FireBoost), 10, 60, 10, 10),

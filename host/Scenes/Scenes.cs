@@ -13,6 +13,8 @@ namespace Host
 			Engine.RegisterScene("Geolocation", Geolocation);
 			Engine.RegisterScene("QRCodeReader", QRCodeReader);
 			Engine.RegisterScene("SelfieZone", SelfieZone);
+			foreach (string country in MenuCountries)
+				Engine.RegisterScene(country, () => Level(country));
 			Engine.DefinePrefab("Host/Trolley", Trolley);
 			Engine.DefinePrefab("Host/PhotoStudio", PhotoStudio);
 			Engine.DefinePrefab("Host/PartButton", PartButton);
@@ -21,6 +23,7 @@ namespace Host
 			Engine.DefinePrefab("Host/RankItem", RankItem);
 			Engine.DefinePrefab("Host/GachaCanvas", GachaCanvas);
 			ResourcePrefabs();
+			LevelPrefabs();
 		}
 	}
 }
