@@ -246,7 +246,7 @@ public class LevelTests : EngineTest
 		Menu();
 		Fly("01Germany");
 		string summary = Do("run 40", "show " + Summary + "Rewards", "save");
-		foreach (string reward in new[] { "Scrap\"\\s+Count\\s+CountText \"11", "Gold\"\\s+Count\\s+CountText \"260", "Slipper big wing\"\\s+Count\\s+CountText \"2", "Magnet boost", "Blueprint1" })
+		foreach (string reward in new[] { "Scrap\"\\s+Count\\s+CountText \"11", "Gold\"\\s+Count\\s+CountText \"260", "Slipper big wing\"\\s+Count\\s+CountText \"2", "Magnet boost", "Blueprint piece 1" })
 			Assert.Matches(reward, summary);
 		Assert.Contains("gold 260, energy 16/16, scrap 11", summary);
 		Assert.Contains("blueprints 1", summary);
