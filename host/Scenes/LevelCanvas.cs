@@ -130,24 +130,7 @@ namespace Host
 			summary.buttonWorkshop = workshop.transform;
 			summary.levelCompleteParticles = Add<ParticleSystem>("LevelCompleteParticles", p);
 
-			GameObject buyPanel = UI("BuyResumingChapterPanel", p, false);
-			BuyResumingChapterPanel buy = summary.buyInfoPanel = buyPanel.AddComponent<BuyResumingChapterPanel>();
-			buy.tfPrice = Text("PriceText", buyPanel.transform);
-			buy.tfCurrentEnergy = Text("EnergyText", buyPanel.transform);
-			buy.hint = UI("Hint", buyPanel.transform, false);
-			buy.checkIcon = UI("CheckIcon", buyPanel.transform, false);
-			buy.templateSymbol = UI("EnergySymbol", buyPanel.transform);
-			Image("Symbol", buy.templateSymbol.transform);
-			Button confirm = Button("ConfirmButton", buyPanel.transform, buy, "OnConfirmClick");
-			Text("Label", confirm.transform);
-			buy.buttonConfirm = confirm.gameObject;
-			Button("CloseButton", buyPanel.transform, buy, "OnCloseClick");
-			buy.particlesFly = Add<ParticleSystem>("EnergyFlyParticles", buyPanel.transform);
-			buy.particlesDestroy = Add<ParticleSystem>("EnergyDestroyParticles", buyPanel.transform);
-			AnimatorController energy = new AnimatorController();
-			energy.AddState("EnergyIdle", 1, true);
-			energy.AddState("EnergyAnimation", 1, false, "EnergyIdle").AddEvent(0.3f, "OnAnimationStartDestoryEffect").AddEvent(1, "OnAnimationEndDestory");
-			(buy.energyAnimation = buyPanel.AddComponent<Animator>()).runtimeAnimatorController = energy;
+			summary.buyInfoPanel = BuyResumingChapter(p, Add<ParticleSystem>("EnergyFlyParticles", p), Add<ParticleSystem>("EnergyDestroyParticles", p));
 			return summary;
 		}
 	}

@@ -286,8 +286,15 @@ namespace Host
 			Button("PlayFromStartButton", panel.transform, play, "OnPlayFromStartButtonClicked");
 			Button("CloseButton", panel.transform, play, "OnClosePlaywWindowButtonClicked");
 
-			GameObject buyPanel = UI("BuyResumingChapterPanel", panel.transform, false);
-			BuyResumingChapterPanel buy = play.buyInfoPanel = buyPanel.AddComponent<BuyResumingChapterPanel>();
+			play.buyInfoPanel = BuyResumingChapter(panel.transform, energyFly, energyDestroy);
+			return (RectTransform)panel.transform;
+		}
+
+		// The energy payment for continuing from a chapter, with its animation (the play window's and the summary's).
+		static BuyResumingChapterPanel BuyResumingChapter(Transform parent, ParticleSystem fly, ParticleSystem destroy)
+		{
+			GameObject buyPanel = UI("BuyResumingChapterPanel", parent, false);
+			BuyResumingChapterPanel buy = buyPanel.AddComponent<BuyResumingChapterPanel>();
 			buy.tfPrice = Text("PriceText", buyPanel.transform);
 			buy.tfCurrentEnergy = Text("EnergyText", buyPanel.transform);
 			buy.hint = UI("Hint", buyPanel.transform, false);
@@ -298,14 +305,13 @@ namespace Host
 			Text("Label", confirm.transform);
 			buy.buttonConfirm = confirm.gameObject;
 			Button("CloseButton", buyPanel.transform, buy, "OnCloseClick");
-			buy.particlesFly = energyFly;
-			buy.particlesDestroy = energyDestroy;
+			buy.particlesFly = fly;
+			buy.particlesDestroy = destroy;
 			AnimatorController energy = new AnimatorController();
 			energy.AddState("EnergyIdle", 1, true);
 			energy.AddState("EnergyAnimation", 1, false, "EnergyIdle").AddEvent(0.3f, "OnAnimationStartDestoryEffect").AddEvent(1, "OnAnimationEndDestory");
-			buy.energyAnimation = buyPanel.AddComponent<Animator>();
-			buy.energyAnimation.runtimeAnimatorController = energy;
-			return (RectTransform)panel.transform;
+			(buy.energyAnimation = buyPanel.AddComponent<Animator>()).runtimeAnimatorController = energy;
+			return buy;
 		}
 
 		static RectTransform ClubPanel(Transform canvas, RectTransform pushed)
