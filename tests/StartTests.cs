@@ -11,6 +11,7 @@ public class StartTests : EngineTest
 		string menu = Do("run 15", "scene", "show MainMenuCanvas/TopBar");
 		Assert.Contains("scene: MainMenu", menu);
 		Assert.Contains("EnergyText \"16/16\"", menu);
+		Assert.Contains("Analytics: screen MainMenu", output.ToString());
 		Assert.Contains("SoundManager", Do("show"));
 		AssertNoErrors();
 	}
