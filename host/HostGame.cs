@@ -66,6 +66,7 @@ namespace Host
 				case "show": Console.Write(Show(w.Length > 1 ? w[1] : null)); break;
 				case "save": Console.Write(SaveReport()); break;
 				case "scene": Console.WriteLine("scene: " + SceneManager.GetActiveScene().name); break;
+				case "load": SceneManager.LoadScene(w[1]); Run(FrameTime); break;
 				default: Console.WriteLine("unknown command: " + w[0]); break;
 			}
 		}
@@ -163,12 +164,14 @@ namespace Host
 			if (text != null && text.text != "") sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
 			Image image = t.GetComponent<Image>();
 			if (image != null && image.fillAmount < 1) sb.Append(" fill=").Append(image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
+			if (image != null && image.sprite != null) sb.Append(" sprite=").Append(image.sprite.name == "" ? "(unnamed)" : image.sprite.name);
+			if (image != null && image.color != Color.white) sb.Append(" color=").Append(image.color);
 			Slider slider = t.GetComponent<Slider>();
 			if (slider != null) sb.Append(" value=").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture));
 			Toggle toggle = t.GetComponent<Toggle>();
 			if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
 			Button button = t.GetComponent<Button>();
-			if (button != null && !button.interactable) sb.Append(" [disabled]");
+			if (button != null && (!button.interactable || !button.enabled)) sb.Append(" [disabled]");
 			sb.AppendLine();
 			if (depth < maxDepth && t.gameObject.activeSelf)
 				for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), depth + 1, maxDepth, sb);

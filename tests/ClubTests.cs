@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -103,7 +102,7 @@ public class ClubTests : EngineTest
 		Assert.Contains("gacha delivery none", saved);
 		if (gacha.Contains("\"Gold\"")) Assert.Contains("gold 100,", saved);
 		else if (gacha.Contains("\"Scrap\"")) Assert.Contains("scrap 5,", saved);
-		else Assert.Contains("speedBoost x1", saved);
+		else Assert.Contains("\"Speed boost\"", gacha);
 		Do("tap 640 360", "run 5", "click GachaCanvas(Clone)/OkButton", "run 1");
 		Assert.Null(HostGame.Find("GachaCanvas(Clone)"));
 		AssertNoErrors();
@@ -170,6 +169,12 @@ public class ClubTests : EngineTest
 		Do("click " + Club + "/GetAchievementButton");
 		Assert.Contains("score 1000", Do("save"));
 		Assert.Contains("ACHIEVEMENT_ID_GAME_LAUNCH 100%", Do("click " + Club + "/AchievementsButton"));
+		// the service remembers it after a restart
+		Save.SetMainTutorialFinished();
+		Save.SaveGameData(true);
+		Restart();
+		OpenClub();
+		Assert.Contains("score 1000", Do("click " + Club + "/GetAchievementButton", "save"));
 		AssertNoErrors();
 	}
 
@@ -205,9 +210,7 @@ public class ClubTests : EngineTest
 	void EnterSelfieZone()
 	{
 		OpenClub();
-		Do("click " + Club + "/GeolocationButton", "run 1");
-		SceneManager.LoadScene("SelfieZone");
-		Do("run 3");
+		Do("click " + Club + "/GeolocationButton", "run 1", "load SelfieZone", "run 3");
 	}
 
 	[Fact]
@@ -230,6 +233,7 @@ public class ClubTests : EngineTest
 		Assert.Contains("gold 50,", Do("save"));
 		Do("click GachaCanvas(Clone)/OkButton", "click SelfieCanvas/BackButton", "run 1");
 		Assert.Contains("scene: Geolocation", Do("scene"));
+		Assert.Contains("scene: MainMenu", Do("load MainMenu", "run 3", "scene"));
 		AssertNoErrors();
 	}
 

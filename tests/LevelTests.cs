@@ -249,6 +249,7 @@ public class LevelTests : EngineTest
 		foreach (string reward in new[] { "Scrap\"\\s+Count\\s+CountText \"11", "Gold\"\\s+Count\\s+CountText \"260", "Slipper big wing\"\\s+Count\\s+CountText \"2", "Magnet boost", "Blueprint piece 1" })
 			Assert.Matches(reward, summary);
 		Assert.Contains("gold 260, energy 16/16, scrap 11", summary);
+		Assert.Contains("magnetBoost x1", summary);
 		Assert.Contains("blueprints 1", summary);
 
 		Assert.Contains("PriceText \"2\"", Do("click " + Summary + "Chapters/Chapter1", "show " + Summary + "BuyResumingChapterPanel"));

@@ -25,7 +25,7 @@ namespace Host
 		{
 		}
 
-		// Nothing in the game loads this scene by name; it is reached by a scene load of the host's.
+		// Nothing in the game loads this scene by name; it is reached by the host's `load SelfieZone`.
 		static void SelfieZone()
 		{
 			GameObject cameraObject = Go("Main Camera");

@@ -21,6 +21,7 @@ namespace Host
 			chart.baseFill = Image("Base", chart.transform);
 			chart.currentFill = Image("Current", chart.transform);
 			chart.simulationFill = Image("Simulation", chart.transform);
+			chart.simulationFill.fillAmount = 0;
 			return chart;
 		}
 
@@ -93,6 +94,8 @@ namespace Host
 			string[] names = System.Enum.GetNames(typeof(PartCategories));
 			toolbox.categoryScrollViews = names.Select((n, i) => (RectTransform)ScrollView("Scroll" + n, parts, i == 0).transform).ToArray();
 			toolbox.categoryButtons = names.Select((n, i) => (RectTransform)Button("Category" + n, categories, toolbox, "OnCategoryChanged", i, i == 0).transform).ToArray();
+			for (int i = 0; i < names.Length; i++)
+				Button("Pick" + names[i], toolbox.categorySelectWindow, toolbox, "OnCategoryChanged", i);
 			toolbox.categoryEnabledSymbols = names.Select((n, i) => (RectTransform)Image("Enabled" + n, categories, i == 0).transform).ToArray();
 			Button("NextCategoryButton", categories, toolbox, "OnCategoryChanged", 1f);
 			Button("PrevCategoryButton", categories, toolbox, "OnCategoryChanged", -1f);
@@ -278,10 +281,11 @@ namespace Host
 				Pulse(chapter.gameObject);
 				Image("Number", chapter.transform);
 				Image("Frame", chapter.transform);
-				Image("Lock", chapter.transform);
+				Image("Lock", chapter.transform, i != 0);
 				return chapter.transform;
 			}).ToArray();
 			chapters.goldChain = Image("GoldChain", chapters.transform);
+			chapters.goldChain.fillAmount = 0;
 			chapters.cup = UI("Cup", chapters.transform);
 			Button("PlayFromStartButton", panel.transform, play, "OnPlayFromStartButtonClicked");
 			Button("CloseButton", panel.transform, play, "OnClosePlaywWindowButtonClicked");
@@ -389,7 +393,7 @@ namespace Host
 			// Pieces named by the blueprint ids the levels' pickups carry.
 			blueprints.pieces = Enumerable.Range(1, 6).Select(i => Image("Blueprint" + i, blueprintsPanel.transform).gameObject).ToArray();
 			blueprints.disabledColor = Color.gray;
-			blueprints.tfComplete = Text("CompleteText", blueprintsPanel.transform);
+			blueprints.tfComplete = Text("CompleteText", blueprintsPanel.transform, "Blueprint complete!");
 			blueprints.tfComplete.gameObject.SetActive(false);
 			blueprints.tfCounter = Text("CounterText", blueprintsPanel.transform);
 			Button("CloseButton", blueprintsPanel.transform, club, "OnCloseBlueprintsButtonClicked");

@@ -140,11 +140,10 @@ namespace Host
 			foreach (string pilot in Enum.GetNames(typeof(GameCharacter)))
 				Engine.DefinePrefab("Characters/" + pilot, () => Go(pilot));
 
-			List<string> partNames = new List<string>();
-			foreach (var p in parts) partNames.Add(p.name);
-			foreach (var b in boosts) partNames.Add(b.name);
-			foreach (string part in partNames)
-				Engine.DefinePrefab("GliderPartImages/" + part, () => Picture(part, ItemType.PART));
+			foreach (var p in parts)
+				Engine.DefinePrefab("GliderPartImages/" + p.name, () => Picture(p.name, ItemType.PART));
+			foreach (var b in boosts)
+				Engine.DefinePrefab("GliderPartImages/" + b.name, () => Picture(b.name, ItemType.BOOSTER));
 			Engine.DefinePrefab("GliderPartImages/G.Volatus", () => Picture("G.Volatus", ItemType.GLIDER));
 			foreach (ItemType currency in new[] { ItemType.GOLD, ItemType.SCRAP, ItemType.ENERGY })
 				Engine.DefinePrefab("OtherImages/" + currency.ToString().ToLower(), () => Picture(currency.ToString().ToLower(), currency));

@@ -1,5 +1,5 @@
 // Stand-in for the games service's platform (GooglePlayGames.PlayGamesPlatform): once activated it is Social's platform; signs in a local
-// player, keeps achievements, increments and scores in memory.
+// player, keeps achievements in a file (Local), increments and scores in memory.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

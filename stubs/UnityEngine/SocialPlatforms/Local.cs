@@ -1,7 +1,11 @@
-// Stand-in for the engine's default on-device social platform (UnityEngine.SocialPlatforms.Local): signs in a local player at once and keeps
-// reported achievement progress and leaderboard scores in memory; the "UI" calls print what is kept.
+// Stand-in for the engine's default on-device social platform (UnityEngine.SocialPlatforms.Local): signs in a local player at once, keeps
+// reported achievement progress in achievements.txt under persistentDataPath (the service's account outlives a launch) and leaderboard
+// scores in memory; the "UI" calls print what is kept.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 
 namespace UnityEngine.SocialPlatforms
 {
@@ -25,7 +29,6 @@ namespace UnityEngine.SocialPlatforms
 		}
 
 		private readonly LocalUser user = new LocalUser();
-		private readonly Dictionary<string, Achievement> achievements = new Dictionary<string, Achievement>();
 		private readonly Dictionary<string, List<long>> scores = new Dictionary<string, List<long>>();
 
 		public ILocalUser localUser
@@ -33,8 +36,24 @@ namespace UnityEngine.SocialPlatforms
 			get { return user; }
 		}
 
+		private static string AchievementsPath
+		{
+			get { return Path.Combine(Application.persistentDataPath, "achievements.txt"); }
+		}
+
+		// one line an achievement: id and percent completed
+		private static Dictionary<string, Achievement> LoadAchievementsFile()
+		{
+			Dictionary<string, Achievement> achievements = new Dictionary<string, Achievement>();
+			if (File.Exists(AchievementsPath))
+				foreach (string[] line in File.ReadAllLines(AchievementsPath).Select(l => l.Split(' ')))
+					achievements[line[0]] = new Achievement { id = line[0], percentCompleted = double.Parse(line[1], CultureInfo.InvariantCulture) };
+			return achievements;
+		}
+
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
+			Dictionary<string, Achievement> achievements = LoadAchievementsFile();
 			Achievement achievement;
 			if (!achievements.TryGetValue(achievementID, out achievement))
 			{
@@ -42,6 +61,7 @@ namespace UnityEngine.SocialPlatforms
 				achievements.Add(achievementID, achievement);
 			}
 			achievement.percentCompleted = Math.Max(achievement.percentCompleted, progress);
+			File.WriteAllLines(AchievementsPath, achievements.Values.Select(a => a.id + " " + a.percentCompleted.ToString(CultureInfo.InvariantCulture)));
 			Debug.Log("Social: achievement " + achievementID + " at " + achievement.percentCompleted + "%");
 			callback(true);
 		}
@@ -57,11 +77,12 @@ namespace UnityEngine.SocialPlatforms
 
 		public void LoadAchievements(Action<IAchievement[]> callback)
 		{
-			callback(new List<Achievement>(achievements.Values).ToArray());
+			callback(LoadAchievementsFile().Values.ToArray());
 		}
 
 		public void ShowAchievementsUI()
 		{
+			Dictionary<string, Achievement> achievements = LoadAchievementsFile();
 			Debug.Log("Social: achievements screen (" + achievements.Count + " reported)");
 			foreach (Achievement achievement in achievements.Values)
 				Debug.Log("Social:   " + achievement.id + " " + achievement.percentCompleted + "%");
