@@ -97,8 +97,9 @@ public class ChaptersMenuController : MonoBehaviour
 
     private void CheckUnlockedChapters()
     {
-        // Starts at 1 because button 0 is never locked; each complete chapter overwrites the fill,
-        // so with chapters 0 and 1 complete the chain ends at chainValues[2] = 0.5.
+        // Starts at 1 because button 0 is never locked; with nothing complete the chain shows chainValues[0],
+        // each complete chapter overwrites the fill, so with chapters 0 and 1 complete it ends at chainValues[2] = 0.5.
+        goldChain.fillAmount = chainValues[0];
         for (int i = 1; i < chapterButtons.Length; i++)
         {
             int checkIndex = i - 1;

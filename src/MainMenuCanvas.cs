@@ -407,6 +407,7 @@ public class MainMenuCanvas : MonoBehaviour
         {
             TimeBonusController.instance.OnAccumulatedEnergyValueChanged -= OnAccumulatedEnergyValueChanged;
             TimeBonusController.instance.OnRequiredTimeForNextEnergyPointChanged -= OnRequiredTimeForNextEnergyPointChanged;
+            TimeBonusController.instance.OnGachaFinished -= OnGachaFinished;
         }
     }
 

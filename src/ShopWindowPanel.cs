@@ -147,15 +147,15 @@ public class ShopWindowPanel : MonoBehaviour
 				shopItem.transform.Find("ItemNameText").GetComponent<Text>().text = amountGained.ToString() + " " + secondValue;
                 SwapFonts.SwapFontsOnSpecificComponent(shopItem.transform.Find("ItemNameText").gameObject, 0.8f, string.Empty);
                 shopItem.transform.Find("BuyButton").GetChild(0).GetComponent<Text>().text = amountRequired + "     ";
-				if(itemList[i][3].CompareTo("GOLD") == 0)
+				if(currencyRequired == ItemType.GOLD)
 				{
 					shopItem.transform.Find("BuyButton").GetChild(2).GetChild(0).gameObject.SetActive(true);
 				}
-				else if(itemList[i][3].CompareTo("SCRAP") == 0)
+				else if(currencyRequired == ItemType.SCRAP)
 				{
 					shopItem.transform.Find("BuyButton").GetChild(2).GetChild(1).gameObject.SetActive(true);
 				}
-				else if(itemList[i][3].CompareTo("ENERGY") == 0)
+				else if(currencyRequired == ItemType.ENERGY)
 				{
 					shopItem.transform.Find("BuyButton").GetChild(2).GetChild(2).gameObject.SetActive(true);
 				}

@@ -489,8 +489,6 @@ public class UpgradePartsWindowPanel : MonoBehaviour
 
             int itemPosition = 0;
 
-            bool allowEvolution = true;
-
             foreach(Transform child in evolutionCurrencyScrollView.content.transform)
             {
                 GameObject.Destroy(child.gameObject);

@@ -109,6 +109,21 @@ public class ClubTests : EngineTest
 	}
 
 	[Fact]
+	public void ADeliveryThatEndsAfterAFlightRemindsInTheMenu()
+	{
+		StartHost();
+		Do("run 20");
+		Save.SetMainTutorialFinished();
+		Save.SaveCountryCompleted("00Tutorial");
+		Do("click MainMenuCanvas/BottomMenu/ClubButton", "click " + Countries + "01Germany", "click " + Postcard + "/StartGachaButton", "click " + Postcard + "/CloseButton");
+		Do("click MainMenuCanvas/BottomMenu/PlayButton", "click MainMenuCanvas/PlayWindowPanel/CountriesWindow/CountryList/Viewport/Content/01Germany",
+			"click MainMenuCanvas/PlayWindowPanel/PlayFromStartButton", "run 5", "click GameplayCanvas/PauseButton", "click GameplayCanvas/PausePanel/MenuButton", "run 3");
+		SetDeliveryStartedMinutesAgo(121);
+		Assert.Contains("rewards have arrived", Do("run 1", "scene", "show DialogWindow(Clone)"));
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void TheMapOpensACountryAfterTheOneBeforeAndOneDeliveryRunsAtATime()
 	{
 		StartHost();

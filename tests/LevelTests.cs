@@ -89,6 +89,18 @@ public class LevelTests : EngineTest
 	}
 
 	[Fact]
+	public void ACountryWithNoCompletedChapterShowsAnEmptyChain()
+	{
+		Menu("01Germany");
+		Do("click MainMenuCanvas/BottomMenu/PlayButton");
+		Assert.Matches("GoldChain\r?\n", Do("click " + Countries + "01Germany", "show " + Play + "Chapters"));
+		string swiss = Do("click " + Countries + "02Switzerland", "show " + Play + "Chapters");
+		Assert.Contains("GoldChain fill=0", swiss);
+		Assert.Contains("Lock (off)", swiss);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void LockedCountriesAndChaptersShowADialogAndTooLittleEnergyOpensTheShop()
 	{
 		Menu();

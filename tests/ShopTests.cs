@@ -45,6 +45,19 @@ public class ShopTests : EngineTest
 	}
 
 	[Fact]
+	public void AScrapPricedPartIsPricedWithTheScrapIcon()
+	{
+		Menu(0, 10);
+		SaveGameController.instance.AddPartToEquipment("magnetBoost", 1);
+		string row = Do("click MainMenuCanvas/BottomMenu/ShopButton", "click MainMenuCanvas/PartsToolbox/CategoriesPanel/CategorySelectWindow/PickBoosts",
+			"click MainMenuCanvas/PartsToolbox/PartsPanel/ScrollBoosts/Viewport/Content/magnetBoost", "run 0.5", "show " + Items + "[2]");
+		Assert.Contains("PriceText \"10     \"", row);
+		Assert.Contains("Gold (off)", row);
+		Assert.DoesNotContain("Scrap (off)", row);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void WithoutFundsTheShopSaysSoAndSellsNothing()
 	{
 		Menu(99);
@@ -107,6 +120,7 @@ public class ShopTests : EngineTest
 	{
 		Menu(50, 0, 5);
 		Do("click MainMenuCanvas/BottomMenu/UpgradeButton", "click " + WornWing);
+		Assert.Contains("EvolutionButton color=RGBA(0.500, 0.500, 0.500, 1.000) [disabled]", Do("show " + Upgrade + "/EvolutionPanel"));
 		Do("click " + Upgrade + "/FusionPanel/FusionButton", "click " + Upgrade + "/FusionPanel/FusionButtons/FusionConfirm");
 		Assert.Contains("\"You do not have enough resources for the fusion.\"", Do("show " + Dialog));
 		Do("click " + Dialog + "/OkButton", "click " + Upgrade + "/EvolutionPanel/EvolutionButton", "click " + Upgrade + "/EvolutionPanel/EvolutionButtons/EvolutionConfirm");
