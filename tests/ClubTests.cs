@@ -80,7 +80,7 @@ public class ClubTests : EngineTest
 	{
 		OpenClub();
 		string card = Do("click " + Countries + "01Germany", "run 1", "show " + Postcard);
-		Assert.Contains("PartNameText \"Speed boost\"", card);
+		Assert.Contains("PartNameText \"Volatus small wing\"", card);
 		Assert.Contains("CountText \"100\"", card);
 		Assert.Contains("StartGachaButton", card);
 
@@ -102,7 +102,7 @@ public class ClubTests : EngineTest
 		Assert.Contains("gacha delivery none", saved);
 		if (gacha.Contains("\"Gold\"")) Assert.Contains("gold 100,", saved);
 		else if (gacha.Contains("\"Scrap\"")) Assert.Contains("scrap 5,", saved);
-		else Assert.Contains("\"Speed boost\"", gacha);
+		else Assert.Contains("SW.Volatus x1", saved);
 		Do("tap 640 360", "run 5", "click GachaCanvas(Clone)/OkButton", "run 1");
 		Assert.Null(HostGame.Find("GachaCanvas(Clone)"));
 		AssertNoErrors();

@@ -348,7 +348,7 @@ namespace Host
 
 			GachaRewardController gacha = club.gachaRewardController = Add<GachaRewardController>("GachaRewards", panel.transform);
 			gacha.gachaPrefab = HostPrefab("GachaCanvas");
-			string[] boosts = { "speedBoost", "magnetBoost", "windBoost", "fireBoost", "waterBoost" };
+			string[] parts = { "SW.Volatus", "S.Volatus", "BW.Volatus", "SW.Falcon", "S.Falcon" };
 			Reward Prize(string item, int value)
 			{
 				return new Reward { item = (GameObject)Resources.Load(item), value = value };
@@ -356,7 +356,7 @@ namespace Host
 			gacha.countryRewards = countries.Select((country, i) => new GachaRewardController.RewardsCountry
 			{
 				countryName = country,
-				rewards = new[] { Prize("GliderPartImages/" + boosts[i], 1), Prize("OtherImages/gold", 100 * (i + 1)), Prize("OtherImages/scrap", 5 * (i + 1)) },
+				rewards = new[] { Prize("GliderPartImages/" + parts[i], 1), Prize("OtherImages/gold", 100 * (i + 1)), Prize("OtherImages/scrap", 5 * (i + 1)) },
 				rewardsCount = 2
 			}).ToArray();
 
