@@ -28,7 +28,7 @@ public class BoostImpulsableController : BoostBaseController
     {
         impulseField = new GameObject("ImpulseField");
         BoostImpulseField field = impulseField.AddComponent<BoostImpulseField>();
-        field.Init(this, boostRadius);
+        field.Init(this, Radius);
         impulseField.SetActive(false);
     }
 

@@ -58,6 +58,7 @@ public class BuyResumingChapterPanel : MonoBehaviour
             {
                 buttonConfirm.transform.GetChild(0).GetComponent<Text>().text = LanguageManager.Instance.GetTextValue("Button.Continue");
                 checkIcon.SetActive(true);
+                hint.SetActive(false);
             }
             else
             {

@@ -38,7 +38,7 @@ public class CurrentGliderBuild : MonoBehaviour
 
     public void OnClearCurrentBuild()
     {
-        currentBuild = null;
+        currentBuild = new Dictionary<GliderSlotGroup, Dictionary<int, string>>();
         currentCockpit = null;
     }
 

@@ -418,7 +418,7 @@ public class ExampleSelfieZone : MonoBehaviour
 		PlayerPrefs.SetString("ProjectV.LastSelfieRewardHour", System.DateTime.Now.ToString());
 		PlayerPrefs.Save();
 
-		Reward randomReward = rewards[Random.Range(0, rewards.Length)];
+		Reward randomReward = rewards[0];
 		AnalyticsController.LogEvent("SelfieZoneReward", randomReward.item.name, "RewardReceived", randomReward.value);
 	}
 

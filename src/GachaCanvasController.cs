@@ -69,6 +69,7 @@ public class GachaCanvasController : MonoBehaviour
 	public void OnAnimationReady()
 	{
 		SoundManager.instance.PlaySecretPickup();
+		Camera.main.GetComponent<TouchInput>().OnTapEndEvent -= new TouchInput.OnTapDelegate(this.OnTapEnd);
 		this.isAnimationReady = true;
 	}
 	private void OnTapEnd(Vector2 position)

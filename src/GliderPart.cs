@@ -263,7 +263,7 @@ public class GliderPart : MonoBehaviour
 
     public void AddMoreHealth(float value)
     {
-        OnChangeHealth(Mathf.Clamp(currentHealth + value, 0f, maxHealth));
+        OnChangeHealth(Mathf.Clamp(currentHealth + value, 0f, maxHealth + (maxHealth * 0.06f * fusionLevel) + (maxHealth * 0.14f * evolutionLevel)));
     }
 
     public void OnPartDestroyed(float collisionForce, Vector3 collisionNormal)

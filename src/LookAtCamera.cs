@@ -13,6 +13,8 @@ public class LookAtCamera : MonoBehaviour
     void Update()
     {
         var targetPos = Camera.main.transform.position;
+        if (rotateAroundYOnly)
+            targetPos.y = transform.position.y;
         var rotation = Quaternion.LookRotation(targetPos - this.transform.position, Vector3.up);
         this.transform.rotation = Quaternion.Lerp(this.transform.rotation, rotation * initZRotation, 3 * Time.deltaTime);
     }

@@ -228,6 +228,7 @@ public class MainMenuCamera : MonoBehaviour
             float factorX = (currentPlatform.transform.eulerAngles.y + 28) / 120.0f % 3;
             closestGod = Mathf.FloorToInt(factorX);
         }
+        currentGodSelected = closestGod;
     }
 #endregion
 

@@ -109,6 +109,7 @@ public class MenuTrolleysController : MonoBehaviour {
             {
                 whiteSheetFalcon = Instantiate(Resources.Load("GliderParts/EmptySlotCloth", typeof(GameObject))) as GameObject;
                 whiteSheetFalcon.transform.SetParent(gliderCockpits[gliderIndex].transform.parent, false);
+                whiteSheetFalcon.SetActive(gliderCockpits[gliderIndex].transform.parent != transform);
                 gliderCockpits[gliderIndex].SetActive(false);
             }
 
@@ -116,6 +117,7 @@ public class MenuTrolleysController : MonoBehaviour {
             {
                 whiteSheetVolatus = Instantiate(Resources.Load("GliderParts/EmptySlotCloth", typeof(GameObject))) as GameObject;
                 whiteSheetVolatus.transform.SetParent(gliderCockpits[gliderIndex].transform.parent, false);
+                whiteSheetVolatus.SetActive(gliderCockpits[gliderIndex].transform.parent != transform);
                 gliderCockpits[gliderIndex].SetActive(false);
             }
         }

@@ -7,7 +7,7 @@ public class MenuTutorialEnabler : MonoBehaviour
 
     void Awake()
     {
-        string valueToCheck = PlayerPrefs.GetString("ProjectV.CountryCompleted", string.Empty);
+        string valueToCheck = PlayerPrefs.GetString(prefsKeyToCheck, string.Empty);
         if (valueToCheck.Contains(prefsStringToExpect))
         {
             Invoke("OnEnableTutorial", 0.5f);

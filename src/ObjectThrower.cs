@@ -62,7 +62,7 @@ public class ObjectThrower : MonoBehaviour {
                     Random.insideUnitSphere * randomDirectionFactor, ForceMode.Impulse);
                 throwableRigidBody.AddTorque(Vector3.one * throwAngularSpeed, ForceMode.Impulse);
 
-                lastThrowTime += throwFrequency * randomFrequencyFactor;
+                lastThrowTime += throwFrequency * Random.Range(0f, 1f) * randomFrequencyFactor;
 
                 lastThrowIndex = (lastThrowIndex + 1) % poolSize;
 

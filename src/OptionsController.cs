@@ -260,7 +260,7 @@ public class OptionsController : MonoBehaviour
         // copie si nécessaire
         if (!File.Exists (copiedPath))
         {
-            WWW www = new WWW(originalPath);
+            WWW www = new WWW(originalPath.Contains("://") ? originalPath : "file://" + originalPath);
             yield return www;
 
             if (string.IsNullOrEmpty(www.error))

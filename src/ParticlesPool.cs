@@ -139,6 +139,8 @@ public class ParticlesPool : MonoBehaviour
         Destroy(smokeParticles2);
         Destroy(hitParticles);
         Destroy(hitParticles2);
+        Destroy(waterParticles);
+        Destroy(waterParticles2);
         Destroy(wetParticles);
         Destroy(wetParticles2);
     }

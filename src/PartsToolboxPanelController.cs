@@ -276,6 +276,7 @@ public class PartsToolboxPanelController : MonoBehaviour {
 
     void RefreshClickedPart(GameObject part) {
         selectedPart = part.name;
+        selectedPartButton = part;
         PlayerPrefs.SetString("ProjectV.CurrentSelectedPartCodeName", selectedPart);
         PlayerPrefs.SetInt("ProjectV.CurrentSelectedCategory", (int)currentCategory);
 
@@ -304,7 +305,7 @@ public class PartsToolboxPanelController : MonoBehaviour {
     IEnumerator OnAnimateCategoryGear() {
         float currentTime = 0;
         float time = .25f;
-        float initRotation = categoriesGear.localEulerAngles.z;
+        float initRotation = Mathf.Round(categoriesGear.localEulerAngles.z / 90) * 90;
         while(currentTime < time) {
             currentTime += Time.deltaTime;
             float percent = currentTime / time;

@@ -59,7 +59,7 @@ public class PickupObjectController : MonoBehaviour
         initRotation = transform.localRotation;
         if (pickupType == EPickupType.Scrap) {
              
-            id = SceneManager.GetActiveScene().name + this.gameObject.GetInstanceID();
+            id = SceneManager.GetActiveScene().name + this.gameObject.name;
 
             if (SaveGameController.instance.IsScrapPickupCollected(id)) {
                 gameObject.SetActive(false);
@@ -117,6 +117,7 @@ public class PickupObjectController : MonoBehaviour
     {
         if (isPickedUp)
         {
+            StopCoroutine("OnAnimation");
             if (containerToHide != null)
             {
                 containerToHide.gameObject.SetActive(true);  

@@ -224,6 +224,7 @@ public class PlayWindowPanelController : MonoBehaviour {
                     currentCountry = countryName;
 
                     OnRefreshCountry();
+                    OnRefreshChallengeList();
 
                     chaptersMenu.RefreshChaptersMenu(currentCountry);
 

@@ -126,8 +126,9 @@ public class ProgressFlightPanelController : MonoBehaviour
 
         Vector3 prePos = points[distanceIndex - 1].transform.position;
         // Once the glider is farther from the segment start than the segment's length, the segment
-        // counts as done and its end checkpoint lights up.
-        if (Vector3.Distance(prePos, gameplayMainCanvas.GetGliderCurrentPosition()) > distances[distanceIndex])
+        // counts as done and its end checkpoint lights up; the last segment ends at the finish, which
+        // has no checkpoint.
+        if (distanceIndex < distances.Count - 1 && Vector3.Distance(prePos, gameplayMainCanvas.GetGliderCurrentPosition()) > distances[distanceIndex])
         { 
             HighlightCheckpoint(distanceIndex - 1);
             distanceIndex++;

@@ -86,7 +86,7 @@ public class SaveGameController : MonoBehaviour {
 	}
 
 	public static void CleanupSaves() {
-		GameObject.Destroy (_instance);
+		GameObject.Destroy (_instance.gameObject);
 		_instance = null;
 		if(File.Exists(Application.persistentDataPath + "/gameData.dat")) {
 			File.Delete(Application.persistentDataPath + "/gameData.dat");
@@ -353,10 +353,10 @@ public class SaveGameController : MonoBehaviour {
 	}
 
 	public void CreateNewGlider(int index, string cockpit, List<Reward> parts) {
+		int lastGliderIndex = instance.GetLastActiveGliderIndex();
 		instance.SaveGliderBuild(index, new Dictionary<GliderSlotGroup, Dictionary<int, string>>(), cockpit);
 		instance.UnlockNewCockpit(cockpit);
 
-		int lastGliderIndex = instance.GetLastActiveGliderIndex();
 		CurrentGliderBuild.instance.OnSetCurrentBuild(instance.GetGliderBuild(index), instance.GetGliderCockpit(index) );
 
 		if(index == 0){ // jeœli pierwszy glider to wyrzuca starter slipper

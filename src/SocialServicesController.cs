@@ -202,7 +202,7 @@ public class SocialServicesController : MonoBehaviour
                 return;
 
             string _AchievementId;
-            if (AchieNameToId.TryGetValue(AchievementName, out _AchievementId))
+            if (AchieNameToId != null && AchieNameToId.TryGetValue(AchievementName, out _AchievementId))
             {
                 Social.ReportProgress(_AchievementId, 0.0, (bool success) =>
                 {
@@ -220,7 +220,7 @@ public class SocialServicesController : MonoBehaviour
 
             string AchieId = string.Empty;
 
-            if (AchieNameToId.TryGetValue(AchievementName, out AchieId))
+            if (AchieNameToId != null && AchieNameToId.TryGetValue(AchievementName, out AchieId))
             {
                 Social.LoadAchievements((IAchievement[] achievemnets) =>
                 {
@@ -261,7 +261,7 @@ public class SocialServicesController : MonoBehaviour
                 return;
 
             string _AchievementId;
-            if (AchieNameToId.TryGetValue(AchievementName, out _AchievementId))
+            if (AchieNameToId != null && AchieNameToId.TryGetValue(AchievementName, out _AchievementId))
             {
                 PlayGamesPlatform.Instance.IncrementAchievement(_AchievementId, steps, (bool success) => {
                 });

@@ -34,7 +34,7 @@ public class TextWriteAnimator : MonoBehaviour {
 
 	public void StartAnimation()
 	{
-		isStartedAnimation = true;
+		isStartedAnimation = charArray.Length > 0;
 	}
 
 	void Update () 

@@ -111,8 +111,10 @@ public class TouchInput : MonoBehaviour {
 				phase = TouchPhase.Began;
 			else if (Input.GetMouseButtonUp(0))
 				phase = TouchPhase.Ended;
-			else
+			else if (Input.GetMouseButton(0))
 				phase = TouchPhase.Moved;
+			else
+				phase = TouchPhase.Canceled;
 			
 			Touches[0] = new TouchProxy( new Vector2(Input.mousePosition.x, Input.mousePosition.y), -1, phase, Vector2.zero);
 
@@ -129,8 +131,8 @@ public class TouchInput : MonoBehaviour {
 			TouchProxy touch = Touches[0];
 			if (touch.phase == TouchPhase.Began)
 			{
-				// Only the Began phase is suppressed over UI; later Moved and Ended phases of the
-				// same touch still raise callbacks.
+				// A touch that begins over UI raises no callbacks, neither now nor in its later
+				// Moved and Ended phases.
 				if (EventSystem.current.IsPointerOverGameObject(touch.fingerId)) {
 					wasFirstTouchOnUI = true;
 					return;
@@ -139,6 +141,8 @@ public class TouchInput : MonoBehaviour {
 				wasFirstTouchOnUI = false;
 				OnTapBegin(touch.position);
 			}
+			else if (wasFirstTouchOnUI)
+				return;
 			else if (touch.phase == TouchPhase.Ended)
 				OnTapEnd(touch.position);
 			else if (touch.phase == TouchPhase.Stationary || touch.phase == TouchPhase.Moved)
@@ -163,8 +167,7 @@ public class TouchInput : MonoBehaviour {
 				else {
 					// If the first finger started on UI, the drag follows the second finger
 					// instead.
-					if (wasFirstTouchOnUI)
-						firstTouchIndex = 1;
+					firstTouchIndex = wasFirstTouchOnUI ? 1 : 0;
 					OnTapBegin(Touches[firstTouchIndex].position);
 				}
 			}
@@ -174,11 +177,13 @@ public class TouchInput : MonoBehaviour {
 			// remaining finger.
 			if (first.phase == TouchPhase.Ended && !EventSystem.current.IsPointerOverGameObject(second.fingerId)) {
 				firstTouchIndex = 1;
+				wasFirstTouchOnUI = false;
 				OnTapBegin(Touches[firstTouchIndex].position);
 			}
 
 			if (second.phase == TouchPhase.Ended && !EventSystem.current.IsPointerOverGameObject(first.fingerId)) {
 				firstTouchIndex = 0;
+				wasFirstTouchOnUI = false;
 				OnTapBegin(Touches[firstTouchIndex].position);
 			}
 

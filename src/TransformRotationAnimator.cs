@@ -2,7 +2,7 @@
  * Rotates its object over time from valueFrom to valueTo with linear, ease-in or ease-out timing,
  * after an optional delay, in a coroutine that each action restarts. When a run ends,
  * OnFinishAnimation can play it backwards once (isReverse), back and forth without end
- * (isReverseLoop) or reset it (isLoop); Start clears both reverse flags when isLoop is set.
+ * (isReverseLoop) or start it over (isLoop); Start clears both reverse flags when isLoop is set.
  * StartReverseAnimation is enabled only by the first finish after StartAnimation.
  */
 using UnityEngine;
@@ -26,6 +26,7 @@ public class TransformRotationAnimator : MonoBehaviour {
 	private bool							isGoingToComplete;
 	private bool							isReverseAllowed;
 	private float			 				currentAnimationTime;
+	private	Vector3		 					appliedValue;
 	private	Coroutine		 				currentCoroutine;
 	/// <summary>
 	/// Cached in PrepareAnimation; while it is null, ClearValues does nothing.
@@ -118,15 +119,16 @@ public class TransformRotationAnimator : MonoBehaviour {
 		valueFrom = tempValueFrom;
 		valueTo = tempValueTo;
 		isReverseMoving = false;	
+		appliedValue = Vector3.zero;
 		transform.eulerAngles = initValue;
 	}
 
 	IEnumerator OnAnimation()
 	{
-		// Tracks the rotation already applied, so each frame rotates only by the change. Because
-		// it starts at zero, the first step includes valueFrom, and since Lerp clamps, a finished
-		// run has applied valueTo in total.
-		Vector3 tempValue = Vector3.zero;
+		// Tracks the rotation applied since ClearValues, so each frame rotates only by the change.
+		// A run from ClearValues starts at zero, so its first step includes valueFrom; since Lerp
+		// clamps, a finished run leaves valueTo applied, and a reverse run returns to valueFrom.
+		Vector3 tempValue = appliedValue;
 		while (currentAnimationTime < timeInSeconds) 
 		{
 			currentAnimationTime += Time.deltaTime;
@@ -150,7 +152,7 @@ public class TransformRotationAnimator : MonoBehaviour {
 					result = Vector3.Lerp(valueFrom, valueTo, anim);
 				}
 				transform.Rotate(result - tempValue);
-				tempValue = result;
+				tempValue = appliedValue = result;
 			}
 
 			yield return null;
@@ -192,6 +194,7 @@ public class TransformRotationAnimator : MonoBehaviour {
 		else if (isLoop)
 		{
 			ClearValues();
+			currentCoroutine = StartCoroutine(OnAnimation());
 		}
 	}
 }

@@ -199,6 +199,7 @@ public class UIAlphaAnimator : MonoBehaviour {
 		else if (isLoop)
 		{
 			ClearValues();
+			currentCoroutine = StartCoroutine(OnAnimation());
 		}
 	}
 

@@ -183,6 +183,7 @@ public class UIScaleAnimator : MonoBehaviour {
 		else if (isLoop)
 		{
 			ClearValues();
+			currentCoroutine = StartCoroutine(OnAnimation());
 		}
 	}
 

@@ -433,7 +433,7 @@ public class UpgradePartsWindowPanel : MonoBehaviour
                 }
                 else if (item.type == ItemType.PART)
                 {
-                    SaveGameController.instance.RemovePartFromEquipment(selectedPart, (int)item.Value);
+                    SaveGameController.instance.RemovePartFromEquipment(item.ItemName, (int)item.Value);
                     SaveGameController.instance.AddPartToEquipment(selectedPart, 1);
                 }
             }

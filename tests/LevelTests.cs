@@ -94,9 +94,11 @@ public class LevelTests : EngineTest
 		Menu("01Germany");
 		Do("click MainMenuCanvas/BottomMenu/PlayButton");
 		Assert.Matches("GoldChain\r?\n", Do("click " + Countries + "01Germany", "show " + Play + "Chapters"));
-		string swiss = Do("click " + Countries + "02Switzerland", "show " + Play + "Chapters");
+		string swiss = Do("click " + Countries + "02Switzerland", "show " + Play + "Chapters", "run 0.1", "show " + Play + "ChallengesScroll");
 		Assert.Contains("GoldChain fill=0", swiss);
 		Assert.Contains("Lock (off)", swiss);
+		Assert.Contains("ChallengeDesc \"Fly through Switzerland without a crash\"", swiss);
+		Assert.DoesNotContain("Germany", swiss);
 		AssertNoErrors();
 	}
 
@@ -166,6 +168,8 @@ public class LevelTests : EngineTest
 	public void KeysStartAndStopTheMagnetFireAndElectricBoostsOnTheirObjects()
 	{
 		MenuWithBoosts("magnetBoost", "fireBoost", "electricBoost");
+		Save.AddPartToEquipment("magnetBoost", 1);
+		Save.GetEquipmentPart("magnetBoost").PartFusionLevel = 2;
 		Fly("01Germany");
 		string boosts = Do("show " + Hud + "BoostsPanel");
 		Assert.Contains("MagnetBoost\n", boosts.Replace("\r", ""));
@@ -173,7 +177,10 @@ public class LevelTests : EngineTest
 
 		// the three coins beside the path come to the glider in the magnet's field
 		FlyTo(100);
-		string magnet = Do("key Alpha2 down", "run 3", "key Alpha2 up", "show " + Hud + "CurrenciesPanel/CoinsText", "show " + Hud + "BoostsPanel/MagnetBoost");
+		Do("key Alpha2 down", "run 3");
+		// the fused magnet's field is 8% wider than its 12 m
+		Assert.Equal(12.96f, Object.FindObjectOfType<BoostImpulseField>().GetComponent<SphereCollider>().radius, 0.001f);
+		string magnet = Do("key Alpha2 up", "show " + Hud + "CurrenciesPanel/CoinsText", "show " + Hud + "BoostsPanel/MagnetBoost");
 		Assert.Equal(13, Number(magnet, "CoinsText"));
 		Assert.True(Number(magnet, "fill") < 1);
 
@@ -235,6 +242,18 @@ public class LevelTests : EngineTest
 		string menu = Do("click " + Hud + "PauseButton", "click " + Pause + "MenuButton", "run 3", "scene", "show MainMenuCanvas/BottomMenu");
 		Assert.Contains("scene: MainMenu", menu);
 		Assert.Contains("BuildPushedButtonImage\n", menu.Replace("\r", ""));
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void ACollectedScrapIsGoneWhenTheLevelLoadsAgain()
+	{
+		Menu();
+		Fly("01Germany");
+		FlyTo(85);
+		Do("click " + Hud + "PauseButton", "click " + Pause + "MenuButton", "run 3");
+		Fly("01Germany");
+		Assert.Contains("GermanyScrap0 (off)", Do("run 5", "show Pickups"));
 		AssertNoErrors();
 	}
 

@@ -117,6 +117,8 @@ public class MenuTests : EngineTest
 	public void VolatusAndFalconCockpitsAreNotForSale()
 	{
 		Menu(gold: 20000);
+		// the covers of the locked gliders away from the three platforms are put away
+		Assert.DoesNotMatch("(?m)^  EmptySlotCloth\\(Clone\\)\r?$", Do("show Trolleys"));
 		string falcon = Do("click " + Select + "PreviousButton", "run 1.5", "click " + Select + "PreviousButton", "run 1.5", "show " + Select + "LockedSlot");
 		Assert.Contains("UnlockPrice (off)", falcon);
 		Assert.Contains("only be unlocked with a QR code", Do("click " + Select + "LockedSlot", "show DialogWindow(Clone)"));

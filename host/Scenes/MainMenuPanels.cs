@@ -243,7 +243,7 @@ namespace Host
 			{
 				countryName = country,
 				postcard = Named<Sprite>(country),
-				menuChapters = new[] { new MenuChapter { menuChallenges = new[] { new MenuChallenge { challengeCodeName = "NoCrash", challengeDescription = "Reach the finish without a crash" } } } }
+				menuChapters = new[] { new MenuChapter { menuChallenges = new[] { new MenuChallenge { challengeCodeName = "NoCrash", challengeDescription = "Fly through " + country.Substring(2) + " without a crash" } } } }
 			}).ToArray();
 			play.disabledColor = Color.gray;
 
@@ -268,7 +268,7 @@ namespace Host
 			play.progressText = Text("ProgressText", panel.transform);
 			play.postcard = Image("Postcard", panel.transform);
 			play.challengesListContent = Scroll("ChallengesScroll", panel.transform);
-			play.challengeTemplate = RT("ChallengeTemplate", play.challengesListContent);
+			play.challengeTemplate = RT("ChallengeTemplate", play.challengesListContent, false);
 			play.challengeTemplate.sizeDelta = new Vector2(400, 80);
 			Text("ChallengeDesc", play.challengeTemplate);
 			Button("PlayButton", play.challengeTemplate, null, null);

@@ -10,7 +10,8 @@ namespace UnityEngine
 		Began = 0,
 		Moved = 1,
 		Stationary = 2,
-		Ended = 3
+		Ended = 3,
+		Canceled = 4
 	}
 
 	public enum KeyCode
@@ -53,6 +54,7 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_KeysUp.Contains(key); }
+		public static bool GetMouseButton(int button) { return s_ButtonsHeld.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return s_ButtonsDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return s_ButtonsUp.Contains(button); }
 

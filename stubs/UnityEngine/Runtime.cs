@@ -730,7 +730,6 @@ namespace UnityEngine
 			}
 			Compact();
 			s_ActiveScene = index;
-			s_SceneID = (index + 1) * 1000000;
 			s_BuildingScene = true;
 			BeginDefer();
 			try

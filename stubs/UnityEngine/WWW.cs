@@ -13,7 +13,8 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			string path = url.StartsWith("file://") ? url.Substring("file://".Length) : url;
-			if (path.Contains("://")) m_Error = "Cannot resolve destination host";
+			if (!url.Contains("://")) m_Error = "<url> malformed";
+			else if (path.Contains("://")) m_Error = "Cannot resolve destination host";
 			else if (!File.Exists(path)) m_Error = "Cannot open file: " + path;
 			else m_Bytes = File.ReadAllBytes(path);
 		}
