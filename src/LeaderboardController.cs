@@ -217,7 +217,7 @@ public class LeaderboardController : MonoBehaviour
 
         float verticalPosition = 1.0f;
         int hidenItemsInList = rankingSize - Mathf.RoundToInt(scrollView.GetComponent<RectTransform>().sizeDelta.y / ITEM_SIZE);
-        float scrollUnit = 1.0f / hidenItemsInList;
+        float scrollUnit = 1.0f / Mathf.Max(1, hidenItemsInList);
         float destPosition = Mathf.Clamp01(1.0f - (scrollUnit * (userPosition - 1)));
 
         while (currentAnimationTime < timeInSeconds)
