@@ -47,6 +47,15 @@ public class GliderPart : MonoBehaviour
         }
     }
 
+    // Health after fusion and evolution: what OnInitPart starts with, and the most healing gives back.
+    private float UpgradedMaxHealth
+    {
+        get
+        {
+            return maxHealth + (maxHealth * 0.06f * fusionLevel) + (maxHealth * 0.14f * evolutionLevel);
+        }
+    }
+
     public float Aerodynamics
     {
         get
@@ -149,7 +158,7 @@ public class GliderPart : MonoBehaviour
 
         airResistanceFactor = resistanceBaseFactor - (resistanceBaseFactor * 0.06f * fusionLevel)
             - (resistanceBaseFactor * 0.14f * evolutionLevel);
-        OnChangeHealth(maxHealth + (maxHealth * 0.06f * fusionLevel) + (maxHealth * 0.14f * evolutionLevel));
+        OnChangeHealth(UpgradedMaxHealth);
 
         currentWearFactor = wearFactor - (wearFactor * 0.06f * fusionLevel) - (wearFactor * 0.14f * evolutionLevel);
 
@@ -263,7 +272,7 @@ public class GliderPart : MonoBehaviour
 
     public void AddMoreHealth(float value)
     {
-        OnChangeHealth(Mathf.Clamp(currentHealth + value, 0f, maxHealth + (maxHealth * 0.06f * fusionLevel) + (maxHealth * 0.14f * evolutionLevel)));
+        OnChangeHealth(Mathf.Clamp(currentHealth + value, 0f, UpgradedMaxHealth));
     }
 
     public void OnPartDestroyed(float collisionForce, Vector3 collisionNormal)

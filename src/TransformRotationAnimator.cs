@@ -125,10 +125,9 @@ public class TransformRotationAnimator : MonoBehaviour {
 
 	IEnumerator OnAnimation()
 	{
-		// Tracks the rotation applied since ClearValues, so each frame rotates only by the change.
-		// A run from ClearValues starts at zero, so its first step includes valueFrom; since Lerp
+		// appliedValue holds the rotation applied since ClearValues, so each frame rotates only by
+		// the change. A run from ClearValues starts at zero, so its first step includes valueFrom; since Lerp
 		// clamps, a finished run leaves valueTo applied, and a reverse run returns to valueFrom.
-		Vector3 tempValue = appliedValue;
 		while (currentAnimationTime < timeInSeconds) 
 		{
 			currentAnimationTime += Time.deltaTime;
@@ -151,8 +150,8 @@ public class TransformRotationAnimator : MonoBehaviour {
 					anim = 1f - Mathf.Cos(anim * Mathf.PI * 0.5f);
 					result = Vector3.Lerp(valueFrom, valueTo, anim);
 				}
-				transform.Rotate(result - tempValue);
-				tempValue = appliedValue = result;
+				transform.Rotate(result - appliedValue);
+				appliedValue = result;
 			}
 
 			yield return null;
