@@ -22,31 +22,30 @@ public class GachaCanvasController : MonoBehaviour
 	private bool isAnimationReady;
 	private void Awake()
 	{
-		Camera main = Camera.main;
+		Camera canvasCamera = Camera.main;
 		Camera[] allCameras = Camera.allCameras;
 		for (int i = 0; i < allCameras.Length; i++)
 		{
 			Camera camera = allCameras[i];
 			if (camera.gameObject.GetComponentInParent<Canvas>() != null)
 			{
-				main = camera;
+				canvasCamera = camera;
 			}
 		}
-		if (main.orthographic)
+		if (canvasCamera.orthographic)
 		{
-			Transform transform = base.transform.Find("ChestParticles");
-			transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, 100f);
-			transform.localScale = Vector3.one * main.orthographicSize * 2f;
-			Transform transform2 = base.transform.Find("BackParticles");
-			transform2.localPosition = new Vector3(transform2.localPosition.x, 330f, 100f);
-			transform2.localRotation = Quaternion.Euler(new Vector3(180f, 0f, 0f));
-			transform2.localScale = new Vector3(main.orthographicSize * 2f, main.orthographicSize * 3f, main.orthographicSize * 2f);
+			Transform chestParticles = base.transform.Find("ChestParticles");
+			chestParticles.localPosition = new Vector3(chestParticles.localPosition.x, chestParticles.localPosition.y, 100f);
+			chestParticles.localScale = Vector3.one * canvasCamera.orthographicSize * 2f;
+			Transform backParticles = base.transform.Find("BackParticles");
+			backParticles.localPosition = new Vector3(backParticles.localPosition.x, 330f, 100f);
+			backParticles.localRotation = Quaternion.Euler(new Vector3(180f, 0f, 0f));
+			backParticles.localScale = new Vector3(canvasCamera.orthographicSize * 2f, canvasCamera.orthographicSize * 3f, canvasCamera.orthographicSize * 2f);
 		}
-		base.GetComponent<Canvas>().worldCamera = main;
-		Transform transform3 = this.starBoxContainer.Find("StarBox");
-		Renderer component = transform3.GetComponent<Renderer>();
-		component.sortingLayerName = "Default";
-		component.sortingOrder = 280;
+		base.GetComponent<Canvas>().worldCamera = canvasCamera;
+		Renderer starBoxRenderer = this.starBoxContainer.Find("StarBox").GetComponent<Renderer>();
+		starBoxRenderer.sortingLayerName = "Default";
+		starBoxRenderer.sortingOrder = 280;
 		this.slot1 = base.transform.Find("Reward1");
 		this.slot2 = base.transform.Find("Reward2");
 		this.slot3 = base.transform.Find("Reward3");
@@ -63,8 +62,7 @@ public class GachaCanvasController : MonoBehaviour
 	}
 	private void Start()
 	{
-		TouchInput component = Camera.main.GetComponent<TouchInput>();
-		component.OnTapEndEvent += new TouchInput.OnTapDelegate(this.OnTapEnd);
+		Camera.main.GetComponent<TouchInput>().OnTapEndEvent += new TouchInput.OnTapDelegate(this.OnTapEnd);
 	}
 	public void OnAnimationReady()
 	{
@@ -78,11 +76,9 @@ public class GachaCanvasController : MonoBehaviour
 		{
 			return;
 		}
-		TouchInput component = Camera.main.GetComponent<TouchInput>();
-		component.OnTapEndEvent -= new TouchInput.OnTapDelegate(this.OnTapEnd);
+		Camera.main.GetComponent<TouchInput>().OnTapEndEvent -= new TouchInput.OnTapDelegate(this.OnTapEnd);
 		this.isAnimationReady = true;
-		Animator animator = base.GetComponent<Animator>();
-		animator.PlayInFixedTime("ChestOpen", 0, 3f);
+		base.GetComponent<Animator>().PlayInFixedTime("ChestOpen", 0, 3f);
 	}
 	public void DisplayAndSaveRewards(Reward[] rewardsAvailable, int rewardsToGive = -1)
 	{
@@ -98,69 +94,68 @@ public class GachaCanvasController : MonoBehaviour
 		{
 			return;
 		}
-		List<Reward> list = new List<Reward>();
+		List<Reward> givenRewards = new List<Reward>();
 		if (rewardsToGive != -1)
 		{
 			for (int i = 0; i < rewardsToGive; i++)
 			{
-				list.Add(rewardsAvailable[i]);
+				givenRewards.Add(rewardsAvailable[i]);
 			}
 		}
 		else
 		{
-			list.Add(rewardsAvailable[0]);
+			givenRewards.Add(rewardsAvailable[0]);
 		}
-		List<Reward> list2 = new List<Reward>();
-		for (int j = 0; j < list.Count; j++)
+		List<Reward> mergedRewards = new List<Reward>();
+		for (int j = 0; j < givenRewards.Count; j++)
 		{
-			bool flag = true;
-			if (list2.Count > 0)
+			bool isNewItem = true;
+			if (mergedRewards.Count > 0)
 			{
-				for (int k = 0; k < list2.Count; k++)
+				for (int k = 0; k < mergedRewards.Count; k++)
 				{
-					if (list[j].item.name.Equals(list2[k].item.name))
+					if (givenRewards[j].item.name.Equals(mergedRewards[k].item.name))
 					{
-						Reward reward = list2[k];
-						reward.value += list[j].value;
-						flag = false;
+						mergedRewards[k].value += givenRewards[j].value;
+						isNewItem = false;
 					}
 				}
 			}
-			if (flag)
+			if (isNewItem)
 			{
 				Reward reward = new Reward();
 				reward.item = rewardsAvailable[j].item;
 				reward.value = rewardsAvailable[j].value;
-				list2.Add(reward);
+				mergedRewards.Add(reward);
 			}
 		}
-		for (int j = 0; j < list2.Count; j++)
+		for (int j = 0; j < mergedRewards.Count; j++)
 		{
-			Reward reward = list2[j];
-			Transform slot = this.GetSlot(j, list2.Count);
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.rewardTemplate, slot, false);
-			gameObject.transform.Find("PartNameText").GetComponent<Text>().text = LanguageManager.Instance.GetTextValue(reward.item.GetComponent<ItemControllerComponent>().item.type.ToString() + "." + reward.item.name);
-			gameObject.transform.Find("Count/CountText").GetComponent<Text>().text = reward.value.ToString();
-			SwapFonts.SwapFontsOnSpecificComponent(gameObject.transform.Find("PartNameText").gameObject, 0.8f, string.Empty);
-			SwapFonts.SwapFontsOnSpecificComponent(gameObject.transform.Find("Count/CountText").gameObject, 0.8f, string.Empty);
-			gameObject.GetComponent<Button>().enabled = false;
-			GameObject gameObject2 = UIHelper.SwapSymbol(gameObject.transform, "Symbol", reward.item);
-			ItemControllerComponent component = gameObject2.GetComponent<ItemControllerComponent>();
+			Reward reward = mergedRewards[j];
+			Transform slot = this.GetSlot(j, mergedRewards.Count);
+			GameObject rewardObject = UnityEngine.Object.Instantiate<GameObject>(this.rewardTemplate, slot, false);
+			rewardObject.transform.Find("PartNameText").GetComponent<Text>().text = LanguageManager.Instance.GetTextValue(reward.item.GetComponent<ItemControllerComponent>().item.type.ToString() + "." + reward.item.name);
+			rewardObject.transform.Find("Count/CountText").GetComponent<Text>().text = reward.value.ToString();
+			SwapFonts.SwapFontsOnSpecificComponent(rewardObject.transform.Find("PartNameText").gameObject, 0.8f, string.Empty);
+			SwapFonts.SwapFontsOnSpecificComponent(rewardObject.transform.Find("Count/CountText").gameObject, 0.8f, string.Empty);
+			rewardObject.GetComponent<Button>().enabled = false;
+			GameObject symbol = UIHelper.SwapSymbol(rewardObject.transform, "Symbol", reward.item);
+			ItemControllerComponent symbolItem = symbol.GetComponent<ItemControllerComponent>();
 			if (saveRewards)
 			{
-				GachaSaver.SaveGachaRewards(component, reward);
+				GachaSaver.SaveGachaRewards(symbolItem, reward);
 			}
-			if (component.item.type == ItemType.PART)
+			if (symbolItem.item.type == ItemType.PART)
 			{
-				UIHelper.SetEvolutionUILook(gameObject, reward.item.name);
+				UIHelper.SetEvolutionUILook(rewardObject, reward.item.name);
 			}
 			else
 			{
-				UIHelper.HideStars(gameObject);
+				UIHelper.HideStars(rewardObject);
 			}
-			if (component.item.type == ItemType.GLIDER || component.item.type == ItemType.BLUEPRINT)
+			if (symbolItem.item.type == ItemType.GLIDER || symbolItem.item.type == ItemType.BLUEPRINT)
 			{
-				gameObject.transform.Find("Count").gameObject.SetActive(false);
+				rewardObject.transform.Find("Count").gameObject.SetActive(false);
 			}
 		}
 		SaveGameController.instance.SaveGameData(false);
@@ -240,22 +235,9 @@ public class GachaCanvasController : MonoBehaviour
 	}
 	public void RemoveAllRewards(Transform elementsContainer)
 	{
-		IEnumerator enumerator = elementsContainer.GetEnumerator();
-		try
+		foreach (Transform element in elementsContainer)
 		{
-			while (enumerator.MoveNext())
-			{
-				Transform transform = (Transform)enumerator.Current;
-				UnityEngine.Object.Destroy(transform.gameObject);
-			}
-		}
-		finally
-		{
-			IDisposable disposable;
-			if ((disposable = (enumerator as IDisposable)) != null)
-			{
-				disposable.Dispose();
-			}
+			UnityEngine.Object.Destroy(element.gameObject);
 		}
 	}
 	private void Update()
@@ -264,19 +246,19 @@ public class GachaCanvasController : MonoBehaviour
 	}
 	private void GiveTestReward()
 	{
-		Reward[] array = new Reward[3];
-		Reward reward = new Reward();
-		reward.item = (Resources.Load("OtherImages/gold") as GameObject);
-		reward.value = 1;
-		Reward reward2 = new Reward();
-		reward2.item = (Resources.Load("OtherImages/energy") as GameObject);
-		reward2.value = 1;
-		Reward reward3 = new Reward();
-		reward3.item = (Resources.Load("OtherImages/scrap") as GameObject);
-		reward3.value = 1;
-		array[0] = reward;
-		array[1] = reward2;
-		array[2] = reward3;
-		this.DisplayRewards(array, 3);
+		Reward[] testRewards = new Reward[3];
+		Reward goldReward = new Reward();
+		goldReward.item = (Resources.Load("OtherImages/gold") as GameObject);
+		goldReward.value = 1;
+		Reward energyReward = new Reward();
+		energyReward.item = (Resources.Load("OtherImages/energy") as GameObject);
+		energyReward.value = 1;
+		Reward scrapReward = new Reward();
+		scrapReward.item = (Resources.Load("OtherImages/scrap") as GameObject);
+		scrapReward.value = 1;
+		testRewards[0] = goldReward;
+		testRewards[1] = energyReward;
+		testRewards[2] = scrapReward;
+		this.DisplayRewards(testRewards, 3);
 	}
 }

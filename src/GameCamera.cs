@@ -88,13 +88,12 @@ public class GameCamera : MonoBehaviour
 	private void Start()
 	{
 		this.screenFactor = new float[2];
-		this.screenFactor[0] = 800f / (float)Screen.width;
-		this.screenFactor[1] = 600f / (float)Screen.height;
-		this.diagonalFactor = 1000f / Mathf.Sqrt((float)(Screen.width * Screen.width + Screen.height * Screen.height));
+		this.screenFactor[0] = 800f / Screen.width;
+		this.screenFactor[1] = 600f / Screen.height;
+		this.diagonalFactor = 1000f / Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height);
 		this.rotationX = base.transform.eulerAngles.x;
-		Vector2 vector = Vector3.zero;
-		this.dragPosition = vector;
-		this.dtDrag = vector;
+		this.dragPosition = Vector2.zero;
+		this.dtDrag = Vector2.zero;
 		this.fovFactor = 0f;
 	}
 	public void OnInitCamera(GliderBaseController gliderController)
@@ -133,8 +132,8 @@ public class GameCamera : MonoBehaviour
 	}
 	public void OnShake(float duration, float scale)
 	{
-		float num = scale * 800f;
-		if (num >= this.shakingScale || this.shakingDuration < 0.1f)
+		float newShakingScale = scale * 800f;
+		if (newShakingScale >= this.shakingScale || this.shakingDuration < 0.1f)
 		{
 			this.shakingDuration = duration;
 			this.shakingScale = scale * 800f;
@@ -148,27 +147,23 @@ public class GameCamera : MonoBehaviour
 		this.mainCamera.enabled = true;
 		base.transform.eulerAngles = new Vector3(0f, 0f, 0f);
 		this.rotationX = base.transform.eulerAngles.x;
-		Vector2 vector = Vector3.zero;
-		this.dragPosition = vector;
-		this.dtDrag = vector;
+		this.dragPosition = Vector2.zero;
+		this.dtDrag = Vector2.zero;
 	}
 	public float StartIntro(string godName)
 	{
 		this.mainCamera.enabled = false;
 		this.cutsceneCamera.enabled = true;
-		Animator component = this.cutsceneCamera.GetComponent<Animator>();
-		string str = "CutsceneCameraIntro";
-		string str2 = godName;
-		string str3;
-		int value = UnityEngine.Random.Range(0, 3);
-		str3 = str + str2 + value.ToString();
-		component.Play(str3);
+		Animator cameraAnimator = this.cutsceneCamera.GetComponent<Animator>();
+		int animIndex = UnityEngine.Random.Range(0, 3);
+		string stateNameToPlay = "CutsceneCameraIntro" + godName + animIndex.ToString();
+		cameraAnimator.Play(stateNameToPlay);
 		float result = 0f;
-		AnimationClip[] animationClips = component.runtimeAnimatorController.animationClips;
+		AnimationClip[] animationClips = cameraAnimator.runtimeAnimatorController.animationClips;
 		for (int i = 0; i < animationClips.Length; i++)
 		{
 			AnimationClip animationClip = animationClips[i];
-			if (animationClip.name == str3)
+			if (animationClip.name == stateNameToPlay)
 			{
 				result = animationClip.length;
 				break;
@@ -182,8 +177,7 @@ public class GameCamera : MonoBehaviour
 		base.CancelInvoke("OnFinishIntro");
 		this.cutsceneCamera.enabled = false;
 		this.mainCamera.enabled = true;
-		Animator component = this.cutsceneCamera.GetComponent<Animator>();
-		component.Play("Idle");
+		this.cutsceneCamera.GetComponent<Animator>().Play("Idle");
 	}
 	public bool IsCutscenePlaying()
 	{
@@ -231,9 +225,9 @@ public class GameCamera : MonoBehaviour
 			{
 				this.currentTime = this.finishAnimationTime;
 			}
-			float num = this.currentTime / this.finishAnimationTime;
-			num = num * num * (3f - 2f * num);
-			base.transform.position = Vector3.Lerp(this.initPosition, this.finishAnimationPosition.transform.position, num);
+			float progress = this.currentTime / this.finishAnimationTime;
+			progress = progress * progress * (3f - 2f * progress);
+			base.transform.position = Vector3.Lerp(this.initPosition, this.finishAnimationPosition.transform.position, progress);
 		}
 		base.transform.rotation = Quaternion.Slerp(base.transform.rotation, Quaternion.LookRotation(this.glider.GetGliderLookPoint() - base.transform.position), 4f * Time.deltaTime);
 	}
