@@ -28,7 +28,7 @@ public class AdventureClubWindowPanel : MonoBehaviour
 	/// Screen aspect ratio, for example 1920/1080 ≈ 1.78, so a wider screen zooms faster for the
 	/// same pinch distance in pixels.
 	/// </summary>
-	private float diagonalFactor;
+	private float aspectRatio;
 
 	private float currentPinchDiff = 0.0f;
 	private float currentAnimationTime = 0.0f;
@@ -40,7 +40,7 @@ public class AdventureClubWindowPanel : MonoBehaviour
 
 	void Awake()
 	{
-		diagonalFactor = (float)Screen.width / (float)Screen.height;
+		aspectRatio = (float)Screen.width / (float)Screen.height;
 		currentScale = minScale;
 		scrollContent.localScale = new Vector3(currentScale, currentScale, 1.0f);
 		CheckUnlockedCountries();
@@ -184,7 +184,7 @@ public class AdventureClubWindowPanel : MonoBehaviour
 			// 0.49..3.
 			if (Mathf.Abs(deltaMagDiff) > 0.1f)
 			{
-				currentScale -= deltaMagDiff * diagonalFactor * 0.005f;
+				currentScale -= deltaMagDiff * aspectRatio * 0.005f;
 				currentScale = Mathf.Clamp(currentScale, minScale, maxScale);
 				scrollContent.localScale = new Vector3(currentScale, currentScale, 1.0f);
 				// Rescaling can push the normalized scroll position outside 0..1, so it is pulled

@@ -128,13 +128,13 @@ public class BoostRadiusFXController : MonoBehaviour
         float currentTime = 0f;
         float animationTime = 1.5f;
 
-        Vector3 currentScale = new Vector3(0, 0, 0);
+        Vector3 startScale = new Vector3(0, 0, 0);
         Vector3 destScale = new Vector3(radiusDest, radiusDest, radiusDest);
 
         while (currentTime < animationTime)
         {
             currentTime += Time.deltaTime;
-            Vector3 calcScale = Vector3.Lerp(currentScale, destScale, currentTime / animationTime);
+            Vector3 calcScale = Vector3.Lerp(startScale, destScale, currentTime / animationTime);
             effect.transform.localScale = calcScale;
             yield return null;
         }

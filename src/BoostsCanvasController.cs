@@ -18,9 +18,9 @@ public class BoostsCanvasController : MonoBehaviour
         boostFuelIndicators = new Dictionary<BoostType, Image>();
     }
 
-    public void OnBoostPointerDown(GameObject boostType)
+    public void OnBoostPointerDown(GameObject boostButton)
     {
-        OnBoostPointerDown(boostType.name);
+        OnBoostPointerDown(boostButton.name);
     }
 
     private void OnBoostPointerDown(string boostType) //Called when boost button is clicked
@@ -51,9 +51,9 @@ public class BoostsCanvasController : MonoBehaviour
         }
     }
 
-    public void OnBoostPointerUp(GameObject boostType)
+    public void OnBoostPointerUp(GameObject boostButton)
     {
-        OnBoostPointerUp(boostType.name);
+        OnBoostPointerUp(boostButton.name);
     }
 
     private void OnBoostPointerUp(string boostType)

@@ -133,8 +133,8 @@ public class BuyResumingChapterPanel : MonoBehaviour
             currentAnimationTime += Time.deltaTime;
             if (currentAnimationTime >= 0)
             {
-                int s = (int)Mathf.Lerp(current, dest, currentAnimationTime / timeInSeconds);
-                tfCurrentEnergy.text = s + "/" + SaveGameController.instance.GetMaxEnergyValue();
+                int shownEnergy = (int)Mathf.Lerp(current, dest, currentAnimationTime / timeInSeconds);
+                tfCurrentEnergy.text = shownEnergy + "/" + SaveGameController.instance.GetMaxEnergyValue();
             }
             yield return null;
         }

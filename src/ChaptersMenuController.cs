@@ -148,7 +148,6 @@ public class ChaptersMenuController : MonoBehaviour
     {
         for (int i = 0; i < chapterButtons.Length; i++)
         {
-            int currentIndex = i;
             GameObject go = chapterButtons[i].gameObject;
             go.GetComponent<Button>().enabled = false;
         }

@@ -15,8 +15,8 @@ public class CurrenciesPanelController : MonoBehaviour
 
 	private int distanceGold;
 	private int coinGold;
-	private int tempCointGold;
-	private int coinDestinyGold;
+	private int tempCoinGold;
+	private int coinTargetGold;
 
 	private Coroutine goldCounterCoroutine;
 	private float goldCounterAnimationTime = 0f;

@@ -207,21 +207,21 @@ public class ExampleSelfieZone : MonoBehaviour
 
 				float height = 2f * mainCamera.orthographicSize;
 				float width = height * mainCamera.aspect;
-				float test = webCameraTexture.width / (webCameraTexture.height * 1f);
+				float cameraAspect = webCameraTexture.width / (webCameraTexture.height * 1f);
 
 				float imageRealHeight = 2 * Camera.main.orthographicSize;
-				float imageRealWidth = imageRealHeight * test * -1;
+				float imageRealWidth = imageRealHeight * cameraAspect * -1;
 
 				if (imageRealWidth < width)
 				{
 					imageRealWidth = width;
-					imageRealHeight = imageRealWidth / test;
+					imageRealHeight = imageRealWidth / cameraAspect;
 				}
 
 				if (imageRealHeight < height)
 				{
 					imageRealHeight = height;
-					imageRealWidth = imageRealHeight * test;
+					imageRealWidth = imageRealHeight * cameraAspect;
 				}
 
 				planeObject.transform.localScale = new Vector3(imageRealWidth * -1, imageRealHeight, 1);
@@ -418,8 +418,8 @@ public class ExampleSelfieZone : MonoBehaviour
 		PlayerPrefs.SetString("ProjectV.LastSelfieRewardHour", System.DateTime.Now.ToString());
 		PlayerPrefs.Save();
 
-		Reward randomReward = rewards[0];
-		AnalyticsController.LogEvent("SelfieZoneReward", randomReward.item.name, "RewardReceived", randomReward.value);
+		Reward givenReward = rewards[0];
+		AnalyticsController.LogEvent("SelfieZoneReward", givenReward.item.name, "RewardReceived", givenReward.value);
 	}
 
 	private void OnDisable()

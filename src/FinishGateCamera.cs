@@ -7,10 +7,10 @@ public class FinishGateCamera : MonoBehaviour
     float radiusX = 0.5f;
     float radiusY = 0.5f;
     float radiusZ = 0.5f;
-    float degreeX;
+    float angleX;
 
-    float degreeY ;
-    float degreeZ ;
+    float angleY ;
+    float angleZ ;
     new Camera camera;
     Vector3 startPositon;
     void Awake () {
@@ -34,13 +34,13 @@ public class FinishGateCamera : MonoBehaviour
             var targetPos = lookAtTransform.position;
             var rotation = Quaternion.LookRotation(targetPos - this.transform.position, Vector3.up);
             this.transform.rotation = Quaternion.Lerp(this.transform.rotation, rotation, 3 * Time.deltaTime);
-            degreeX += Random.Range(0.005f,0.1f);
-            degreeY += Random.Range(0.005f,0.1f);
-            degreeZ += Random.Range(0.005f,0.1f);
+            angleX += Random.Range(0.005f,0.1f);
+            angleY += Random.Range(0.005f,0.1f);
+            angleZ += Random.Range(0.005f,0.1f);
             Vector3 newPosition = new Vector3(
-                startPositon.x + radiusX * Mathf.Cos(degreeX), 
-                startPositon.y + radiusY * Mathf.Sin(degreeY),
-                startPositon.z + radiusZ * Mathf.Cos(degreeZ)
+                startPositon.x + radiusX * Mathf.Cos(angleX), 
+                startPositon.y + radiusY * Mathf.Sin(angleY),
+                startPositon.z + radiusZ * Mathf.Cos(angleZ)
 
             );
             transform.localPosition = newPosition;

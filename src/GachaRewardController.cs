@@ -55,11 +55,11 @@ public class GachaRewardController : MonoBehaviour
         TimeBonusController.instance.OnGachaFinished -= OnGachaFinished;
     }
 
-    public Reward[] GetRewardsForCountry(string countryCode)
+    public Reward[] GetRewardsForCountry(string countryName)
     {
         foreach(RewardsCountry rc in countryRewards)
         {
-            if (rc.countryName.Equals(countryCode))
+            if (rc.countryName.Equals(countryName))
             {
                 return rc.rewards;
             }

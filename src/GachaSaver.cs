@@ -25,7 +25,7 @@ public class GachaSaver
 		{
 			if (SaveGameController.instance.GetEnergyValue() < SaveGameController.instance.GetMaxEnergyValue())
 			{
-				SaveGameController.instance.SaveEnergyValue((int)Mathf.Clamp((float)(SaveGameController.instance.GetEnergyValue() + reward.value), 0f, (float)SaveGameController.instance.GetMaxEnergyValue()));
+				SaveGameController.instance.SaveEnergyValue((int)Mathf.Clamp(SaveGameController.instance.GetEnergyValue() + reward.value, 0f, SaveGameController.instance.GetMaxEnergyValue()));
 			}
 		}
 		else if (rewardItemController.item.type == ItemType.SCRAP)

@@ -65,7 +65,7 @@ public class GameplayController : MonoBehaviour {
 
 		currentGlider = Instantiate(wasMenuLevelActive ? dynamicGliderObject : gliderObject);
 		currentGlider.GetComponent<GliderBaseController>().OnSetTiltControl(gameplayMainCanvas.GetTiltControl());
-		currentGlider.GetComponent<GliderBaseController>().OnSpawn(levelController.GetStartSplinePoint(), gameCamera, wasMenuLevelActive ? true : false);
+		currentGlider.GetComponent<GliderBaseController>().OnSpawn(levelController.GetStartSplinePoint(), gameCamera, wasMenuLevelActive);
 		currentGlider.GetComponent<GliderBaseController>().OnSetUserCurrentSensitivity(gameplayMainCanvas.GetCurrentSteeringSensitivity());
 		currentGlider.GetComponent<GliderBaseController>().OnSetInvertAxisY(gameplayMainCanvas.GetCurrentInvertAxisY());
 		currentGlider.GetComponent<GliderBaseController>().OnGliderCrashed += OnGliderCrashed;

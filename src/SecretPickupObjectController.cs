@@ -59,7 +59,7 @@ public class SecretPickupObjectController : PickupObjectController
             SaveGameController.instance.SetSecretPickupCollected(id);
             SaveGameController.instance.SaveGameData(false);
 
-            var secretRewardPopup = Instantiate(Resources.Load("SecretRewardPopup") as GameObject) as GameObject;
+            var secretRewardPopup = Instantiate(Resources.Load("SecretRewardPopup") as GameObject);
             secretRewardPopup.GetComponent<SecretRewardPopupController>().OnInit(rewards, LanguageManager.Instance.GetTextValue("Game.SecretReward").ToUpper());
             var score = XMLGameConfigReader.GetScore(XMLGameConfigReader.SCORE_FOR_SECRET);
             SaveGameController.instance.AddScore(score);
@@ -67,7 +67,7 @@ public class SecretPickupObjectController : PickupObjectController
         }
         else if (pickupType == EPickupType.Blueprint)
         {
-            var secretRewardPopup = Instantiate(Resources.Load("SecretRewardPopup") as GameObject) as GameObject;
+            var secretRewardPopup = Instantiate(Resources.Load("SecretRewardPopup") as GameObject);
             secretRewardPopup.GetComponent<SecretRewardPopupController>().OnInit(rewards[0], LanguageManager.Instance.GetTextValue(rewards[0].item.GetComponent<ItemControllerComponent>().item.type.ToString() + "." + rewards[0].item.name));
             gliderController.OnCollectSecretReward(rewards[0]);
             var score = XMLGameConfigReader.GetScore(XMLGameConfigReader.SCORE_FOR_BLUEPRINT);

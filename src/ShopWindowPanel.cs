@@ -91,7 +91,7 @@ public class ShopWindowPanel : MonoBehaviour
             if (refreshOnlyRightList && isCurrency)
                 continue;
 
-			GameObject shopItem = (GameObject)Instantiate(this.shopItemTemplate, 
+			GameObject shopItem = Instantiate(this.shopItemTemplate, 
 			                                              (!isCurrency)?this.partsScroll.content.transform:this.currenciesScroll.content.transform, 
 			                                              false);
 						
@@ -138,13 +138,13 @@ public class ShopWindowPanel : MonoBehaviour
 
                 UIHelper.SwapSymbol(shopItem.transform, "Symbol", (!isPartItem)?("ShopImages/"+itemID):("GliderPartImages/" + selectedPart));
 
-                string secondValue = (LanguageManager.Instance.GetTextValue("CURRENCY." + itemList[i][5]));
+                string gainedItemName = (LanguageManager.Instance.GetTextValue("CURRENCY." + itemList[i][5]));
                 if (itemList[i][5] == ItemType.PART.ToString() && amountGained == 1)
                 {
-                    secondValue = LanguageManager.Instance.GetTextValue("CURRENCY.ONE_PART");
+                    gainedItemName = LanguageManager.Instance.GetTextValue("CURRENCY.ONE_PART");
                 }
 
-				shopItem.transform.Find("ItemNameText").GetComponent<Text>().text = amountGained.ToString() + " " + secondValue;
+				shopItem.transform.Find("ItemNameText").GetComponent<Text>().text = amountGained.ToString() + " " + gainedItemName;
                 SwapFonts.SwapFontsOnSpecificComponent(shopItem.transform.Find("ItemNameText").gameObject, 0.8f, string.Empty);
                 shopItem.transform.Find("BuyButton").GetChild(0).GetComponent<Text>().text = amountRequired + "     ";
 				if(currencyRequired == ItemType.GOLD)

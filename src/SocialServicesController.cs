@@ -222,11 +222,11 @@ public class SocialServicesController : MonoBehaviour
 
             if (AchieNameToId != null && AchieNameToId.TryGetValue(AchievementName, out AchieId))
             {
-                Social.LoadAchievements((IAchievement[] achievemnets) =>
+                Social.LoadAchievements((IAchievement[] achievements) =>
                 {
                     try
                     {
-                        foreach (IAchievement achie in achievemnets)
+                        foreach (IAchievement achie in achievements)
                         {
                             if (achie != null && achie.id.CompareTo(AchieId) == 0)
                             {
@@ -304,18 +304,18 @@ public class SocialServicesController : MonoBehaviour
                 }
             }
 
-            long totalDisntance = SaveGameController.instance.GetTotalDistanceFlown();
+            long totalDistance = SaveGameController.instance.GetTotalDistanceFlown();
 
-            if (totalDisntance >= 50000)
+            if (totalDistance >= 50000)
             {
                 UnlockAchievement("Achie_TotalDistance_t1");
-                if (totalDisntance >= 100000)
+                if (totalDistance >= 100000)
                 {
                     UnlockAchievement("Achie_TotalDistance_t2");
-                    if (totalDisntance >= 200000)
+                    if (totalDistance >= 200000)
                     {
                         UnlockAchievement("Achie_TotalDistance_t3");
-                        if (totalDisntance >= 500000)
+                        if (totalDistance >= 500000)
                         {
                             UnlockAchievement("Achie_TotalDistance_t4");
                         }

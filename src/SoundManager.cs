@@ -96,9 +96,9 @@ public class SoundManager : MonoBehaviour
         // used.
         ambientVolume = newValue * 0.5f;
 
-        foreach (AudioSource em in this.ambientSource)
+        foreach (AudioSource source in this.ambientSource)
         {
-            em.volume = this.ambientVolume;
+            source.volume = this.ambientVolume;
         }
     }
 
@@ -709,12 +709,12 @@ public class SoundManager : MonoBehaviour
 
     public void PlayPartDestroyed(Vector3 position)
     {
-        var index = Random.Range(0, 2);
-        var index2 = Random.Range(0, 2);
+        var squeakIndex = Random.Range(0, 2);
+        var crashIndex = Random.Range(0, 2);
 
         // Two sounds are layered, a squeak clip at 0 or 1 and a crash clip at 6 or 7, so this
         // takes two of the five positional sources.
-        PlaySceneEffect(effectClips[index], position, 1.1f, 0.9f);
-        PlaySceneEffect(effectClips[6 + index2], position, 0.5f, 1.1f);
+        PlaySceneEffect(effectClips[squeakIndex], position, 1.1f, 0.9f);
+        PlaySceneEffect(effectClips[6 + crashIndex], position, 0.5f, 1.1f);
     }
 }

@@ -160,7 +160,7 @@ public class SummaryPanelController : MonoBehaviour {
                 preparedRewardsList.Add( GetRandomReward( randomRewards ) );
             }
         }
-        List<Reward> mergedRewards = MargeRewards( preparedRewardsList );
+        List<Reward> mergedRewards = MergeRewards( preparedRewardsList );
         DisplayAndSaveRewards( mergedRewards );
         calculatedScore += (long)( gameplayController.GetGliderDistance()*0.1f*XMLGameConfigReader.GetScore( XMLGameConfigReader.SCORE_FOR_DISTANCE ) );
         SaveGameController.instance.AddScore( calculatedScore );
@@ -213,9 +213,9 @@ public class SummaryPanelController : MonoBehaviour {
             if( SaveGameController.instance.IsCountryCompleted( scene ) == false ) {
                 PlayerPrefs.SetInt( "ProjectV.CountryUnlocked", 1 );
                 bool wasGliderReward = false;
-                foreach( Reward rewardCom in rewardComplete ) {
-                    ItemControllerComponent glider = rewardCom.item.GetComponent<ItemControllerComponent>();
-                    if( glider != null && glider.item.type == global::ItemType.GLIDER ) {
+                foreach( Reward reward in rewardComplete ) {
+                    ItemControllerComponent itemController = reward.item.GetComponent<ItemControllerComponent>();
+                    if( itemController != null && itemController.item.type == global::ItemType.GLIDER ) {
                         wasGliderReward = true;
                     }
                 }
@@ -232,7 +232,7 @@ public class SummaryPanelController : MonoBehaviour {
         }
     }
 
-    private List<Reward> MargeRewards( List<Reward> preparedRewardsList ) {
+    private List<Reward> MergeRewards( List<Reward> preparedRewardsList ) {
         //merge same items
         List<Reward> mergedRewards = new List<Reward>();
         bool isThisNewReward;
@@ -259,7 +259,7 @@ public class SummaryPanelController : MonoBehaviour {
     private void DisplayAndSaveRewards( List<Reward> mergedRewards ) {
         float elementHeight = 80.0f;
         float canvasHeight = 100.0f;
-        float basicHeight = 100.0f;
+        float columnWidth = 100.0f;
         float initHeight = 70f;
         float initWidth = 20.0f;
         float centerWidth = 157.0f;
@@ -271,7 +271,7 @@ public class SummaryPanelController : MonoBehaviour {
             rewardInstantiate.GetComponent<RectTransform>().anchorMin = new Vector2( 0, 1 );
             rewardInstantiate.GetComponent<RectTransform>().anchorMax = new Vector2( 0, 1 );
             rewardInstantiate.transform.Find( "FrontPlate" ).localScale = new Vector3( 1.1f, 1.1f, 1.0f );
-            var newPos = new Vector2( ( initWidth + basicHeight * ( i % maxColumns ) ), ( initHeight + numRow * -( elementHeight ) ) );
+            var newPos = new Vector2( ( initWidth + columnWidth * ( i % maxColumns ) ), ( initHeight + numRow * -( elementHeight ) ) );
             if( i % maxColumns == 0 ) {
                 if( i == mergedRewards.Count - 1 ) {
                     newPos.x = centerWidth;
@@ -349,11 +349,11 @@ public class SummaryPanelController : MonoBehaviour {
         if( SaveGameController.instance.IsBlueprintCollected() == false && SaveGameController.instance.GetCountCollectedBlueprints() == XMLGameConfigReader.TOTAL_BLUEPRINT_PIECES ) {
             SaveGameController.instance.SetBlueprintCollected();
             GameObject gacha = GameObject.Instantiate( gachaPrefab );
-            Reward rewardGleider = new Reward();
-            rewardGleider.item = ( Resources.Load( "GliderPartImages/G.Volatus" ) as GameObject );
-            rewardGleider.value = 1;
+            Reward gliderReward = new Reward();
+            gliderReward.item = ( Resources.Load( "GliderPartImages/G.Volatus" ) as GameObject );
+            gliderReward.value = 1;
             Reward[] rewards = {
-                rewardGleider
+                gliderReward
             };
             List<Reward> parts = new List<Reward>();
             Reward partReward = new Reward();
@@ -369,8 +369,8 @@ public class SummaryPanelController : MonoBehaviour {
             partReward.value = 1;
             parts.Add( partReward );
 
-            ItemControllerComponent resultComponent = rewardGleider.item.GetComponent<ItemControllerComponent>();
-            GachaSaver.SaveGachaGlider( resultComponent, rewardGleider, parts );
+            ItemControllerComponent resultComponent = gliderReward.item.GetComponent<ItemControllerComponent>();
+            GachaSaver.SaveGachaGlider( resultComponent, gliderReward, parts );
             gacha.GetComponent<GachaCanvasController>().DisplayRewards( rewards, -1 );
         }
     }
@@ -390,25 +390,25 @@ public class SummaryPanelController : MonoBehaviour {
     }
 
     private void ShowAnimation( GameObject rewardUI, float delay ) {
-        UIScaleAnimator ga = rewardUI.AddComponent<UIScaleAnimator>();
-        ga.valueFrom = new Vector3( 3.5f, 3.5f, 1.0f );
-        ga.valueTo = new Vector3( 0.7f, 0.7f, 1.0f );
-        ga.timeInSeconds = 0.35f;
-        ga.delay = delay;
-        ga.isReverse = false;
-        ga.ease = UIAnimatorEase.EASEOUT;
-        ga.PrepareAnimation();
-        ga.StartAnimation();
-        ga.SetCompleteEvent( gameObject, "OnAnimationRewardComplete" );
+        UIScaleAnimator scaleAnimator = rewardUI.AddComponent<UIScaleAnimator>();
+        scaleAnimator.valueFrom = new Vector3( 3.5f, 3.5f, 1.0f );
+        scaleAnimator.valueTo = new Vector3( 0.7f, 0.7f, 1.0f );
+        scaleAnimator.timeInSeconds = 0.35f;
+        scaleAnimator.delay = delay;
+        scaleAnimator.isReverse = false;
+        scaleAnimator.ease = UIAnimatorEase.EASEOUT;
+        scaleAnimator.PrepareAnimation();
+        scaleAnimator.StartAnimation();
+        scaleAnimator.SetCompleteEvent( gameObject, "OnAnimationRewardComplete" );
 
-        UIAlphaAnimator gaa = rewardUI.AddComponent<UIAlphaAnimator>();
-        gaa.isReverse = false;
-        gaa.valueFrom = 0.0f;
-        gaa.valueTo = 1.0f;
-        gaa.timeInSeconds = 0.2f;
-        gaa.delay = delay;
-        gaa.PrepareAnimation();
-        gaa.StartAnimation();
+        UIAlphaAnimator alphaAnimator = rewardUI.AddComponent<UIAlphaAnimator>();
+        alphaAnimator.isReverse = false;
+        alphaAnimator.valueFrom = 0.0f;
+        alphaAnimator.valueTo = 1.0f;
+        alphaAnimator.timeInSeconds = 0.2f;
+        alphaAnimator.delay = delay;
+        alphaAnimator.PrepareAnimation();
+        alphaAnimator.StartAnimation();
     }
 
     private void OnAnimationRewardComplete( GameObject go ) {
@@ -454,6 +454,6 @@ public class SummaryPanelController : MonoBehaviour {
     }
 
     public int GetCalculatedGold() {
-        return (int)gameplayController.GetCollectedCoins();
+        return gameplayController.GetCollectedCoins();
     }
 }

@@ -6,8 +6,8 @@ public class SwapFonts : MonoBehaviour
 {
     public static void SwapFontsOnAllTextComponents(string languageToSet = "")
     {
-        var kek = languageToSet.Length <= 1 ? OptionsController.GetSystemLangSuffix(Application.systemLanguage.ToString()) : languageToSet;
-        if (kek.CompareTo("ru") == 0)
+        var languageSuffix = languageToSet.Length <= 1 ? OptionsController.GetSystemLangSuffix(Application.systemLanguage.ToString()) : languageToSet;
+        if (languageSuffix.CompareTo("ru") == 0)
         {
                 var newFont = Resources.Load("Highliner2") as Font;
                 GameObject[] rootObjects = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
@@ -22,8 +22,8 @@ public class SwapFonts : MonoBehaviour
     }
 
     public static void SwapFontsOnSpecificComponent(GameObject textGoToModify,float sizeFactor = 1, string languageToSet = "" ) { 
-        var kek = languageToSet.Length <= 1 ? OptionsController.GetSystemLangSuffix(Application.systemLanguage.ToString()) : languageToSet;
-        if (kek.CompareTo("ru") == 0)
+        var languageSuffix = languageToSet.Length <= 1 ? OptionsController.GetSystemLangSuffix(Application.systemLanguage.ToString()) : languageToSet;
+        if (languageSuffix.CompareTo("ru") == 0)
         {
                 var newFont = Resources.Load("Highliner2") as Font;
                 SwapFontAndChangeSize(textGoToModify, newFont, sizeFactor);
@@ -54,8 +54,7 @@ public class SwapFonts : MonoBehaviour
 
     private static TextAnchor GetAlignmentEnum(TextAnchor currentAnchor)
     {
-        var tempInt = 6 + ((int)currentAnchor) % 3;
-        return (TextAnchor)tempInt;
+        return (TextAnchor)(6 + ((int)currentAnchor) % 3);
     }
 
 }

@@ -100,7 +100,7 @@ public class TimeBonusController : MonoBehaviour
                 int secsLeft = minutesForNextEnergyPoint * 60 - currentSecondsSinceLastEnergyPoint;
 
 				if (OnRequiredTimeForNextEnergyPointChanged != null)
-					OnRequiredTimeForNextEnergyPointChanged(Mathf.FloorToInt(secsLeft / 60f) + ":" + (secsLeft % 60).ToString("00"), (float)deltaOffset.TotalSeconds / (float)(minutesForNextEnergyPoint * 60f));
+					OnRequiredTimeForNextEnergyPointChanged(Mathf.FloorToInt(secsLeft / 60f) + ":" + (secsLeft % 60).ToString("00"), (float)deltaOffset.TotalSeconds / (minutesForNextEnergyPoint * 60f));
 			}
 		}
 
@@ -120,10 +120,10 @@ public class TimeBonusController : MonoBehaviour
 			{
                 // Example: 5400 s left formats as "01:30:00", with progress 1800/7200 = 0.25.
                 double secsLeft = minutesForGachaReward * 60 - deltaOffset.TotalSeconds;
-				float progress = (float)(deltaOffset.TotalSeconds / (float)(minutesForGachaReward * 60f));
+				float progress = (float)(deltaOffset.TotalSeconds / (minutesForGachaReward * 60f));
 
 				if (OnRequiredTimeForGachaChanged != null)
-					OnRequiredTimeForGachaChanged(((int)Mathf.FloorToInt((float)(secsLeft / 3600f))).ToString("00") + ":" + ((int)Mathf.FloorToInt((float)((secsLeft / 60f) % 60f))).ToString("00") + ":" + ((int)(secsLeft % 60)).ToString("00"), progress);
+					OnRequiredTimeForGachaChanged(Mathf.FloorToInt((float)(secsLeft / 3600f)).ToString("00") + ":" + Mathf.FloorToInt((float)((secsLeft / 60f) % 60f)).ToString("00") + ":" + ((int)(secsLeft % 60)).ToString("00"), progress);
 			}
 		}
 	}

@@ -76,7 +76,7 @@ public class UIHelper : MonoBehaviour {
 	public static GameObject SwapSymbol(Transform transformToChange, string oldSymbol, string newSymbolPath)
 	{
 		Transform oldSym = transformToChange.transform.Find(oldSymbol);
-		GameObject newSym = Instantiate(Resources.Load(newSymbolPath) as GameObject, transformToChange.transform, false) as GameObject;
+		GameObject newSym = Instantiate(Resources.Load(newSymbolPath) as GameObject, transformToChange.transform, false);
 		newSym.name = oldSymbol;
 		newSym.transform.SetSiblingIndex(oldSym.GetSiblingIndex());
 		Destroy(oldSym.gameObject);
@@ -90,7 +90,7 @@ public class UIHelper : MonoBehaviour {
 	public static GameObject SwapSymbol(Transform transformToChange, string oldSymbol, GameObject newSymbol)
 	{
 		Transform oldSym = transformToChange.transform.Find(oldSymbol);
-		GameObject newSym = Instantiate(newSymbol, transformToChange.transform, false) as GameObject;
+		GameObject newSym = Instantiate(newSymbol, transformToChange.transform, false);
 		newSym.name = oldSymbol;
 		newSym.transform.SetSiblingIndex(oldSym.GetSiblingIndex());
 		Destroy(oldSym.gameObject);
@@ -121,7 +121,7 @@ public class UIHelper : MonoBehaviour {
 	{
 		// The dialog prefab is spawned at the scene root from the Resources path "DialogWindow"
 		// and must carry a DialogWindowController.
-		DialogWindowController dialogWindow = (Instantiate(Resources.Load("DialogWindow") as GameObject) as GameObject).GetComponent<DialogWindowController>();
+		DialogWindowController dialogWindow = Instantiate(Resources.Load("DialogWindow") as GameObject).GetComponent<DialogWindowController>();
 		dialogWindow.SetText(text);
 		
 		return dialogWindow;

@@ -29,16 +29,16 @@ public class UIMainMenu : MonoBehaviour
 
 		List<string> acquiredPartsGPS = ProfilesManager.Profile.PartsGPS.PullAcquiredParts();
 
-		foreach(string parts in acquiredPartsGPS)
+		foreach(string partCodeName in acquiredPartsGPS)
 		{
-			print("gps codeName" + parts);
+			print("gps codeName" + partCodeName);
 		}
 
 		List<string> acquiredPartsQR = ProfilesManager.Profile.PartsQRCode.PullAcquiredParts();
 
-		foreach (string parts in acquiredPartsQR)
+		foreach (string partCodeName in acquiredPartsQR)
 		{
-			print("qr codeName" + parts);
+			print("qr codeName" + partCodeName);
 		}
 
 	}

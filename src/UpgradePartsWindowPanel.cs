@@ -410,11 +410,11 @@ public class UpgradePartsWindowPanel : MonoBehaviour
         #region CheckForEvolutions
         if (allowEvolution)
         {
-            var components = XMLGliderReader.GetEvolutionPrices(selectedPart, equipment[selectedPart].PartFusionLevel, equipment[selectedPart].PartEvolutionLevel);
+            var evolutionPrices = XMLGliderReader.GetEvolutionPrices(selectedPart, equipment[selectedPart].PartFusionLevel, equipment[selectedPart].PartEvolutionLevel);
 
-            for (int i = 0; i < components.Count; i++)
+            for (int i = 0; i < evolutionPrices.Count; i++)
             {
-                ItemController item = components[i];
+                ItemController item = evolutionPrices[i];
 
                 if (item.type == ItemType.GOLD)
                 {                           
@@ -494,17 +494,15 @@ public class UpgradePartsWindowPanel : MonoBehaviour
                 GameObject.Destroy(child.gameObject);
             }
 
-            var ss = XMLGliderReader.GetEvolutionPrices(selectedPart, equipment[selectedPart].PartFusionLevel, equipment[selectedPart].PartEvolutionLevel);
-
             this.allowEvolution = true;
 
-            var components = XMLGliderReader.GetEvolutionPrices(selectedPart, equipment[selectedPart].PartFusionLevel, equipment[selectedPart].PartEvolutionLevel);
+            var evolutionPrices = XMLGliderReader.GetEvolutionPrices(selectedPart, equipment[selectedPart].PartFusionLevel, equipment[selectedPart].PartEvolutionLevel);
 
-            for(int i=0; i<components.Count; i++)
+            for(int i=0; i<evolutionPrices.Count; i++)
             {                
-                ItemController item = components[i];
+                ItemController item = evolutionPrices[i];
 
-                var go = Instantiate(partButtonTemplate, evolutionCurrencyScrollView.content.transform, false) as GameObject;
+                var go = Instantiate(partButtonTemplate, evolutionCurrencyScrollView.content.transform, false);
                 go.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(25 + itemPosition*130,0,0);
                 go.transform.Find("FrontPlate").localScale = new Vector3(1.06f,1f,1f);
 
