@@ -217,7 +217,7 @@ public class GameplayController : MonoBehaviour {
 	}
 
 	public List<Torroto.Reward> GetCollectedSecretRewards() {
-		return currentGlider.GetComponent<GliderBaseController>().GetCollectedSecretRewars();
+		return currentGlider.GetComponent<GliderBaseController>().GetCollectedSecretRewards();
 	}
 
 	public bool GetGliderReachedFinish() {

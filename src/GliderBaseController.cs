@@ -116,7 +116,7 @@ public class GliderBaseController : BaseMonoBehaviour
 
     private GliderTrailController trailController;
 
-    private bool isCourtineCheckStopEnabled;
+    private bool isCoroutineCheckStopEnabled;
     private int checkStopCount = 0;
 
     private List<Reward> collectedSecretRewards = new List<Reward>();
@@ -257,7 +257,7 @@ public class GliderBaseController : BaseMonoBehaviour
             }
         }
 
-        GameObject go = Instantiate(Resources.Load("Characters/" + SaveGameController.instance.GetSelectedGameCharacter().ToString(), typeof(GameObject)) as GameObject, gliderCockpit.pilotPivotPoint, false) as GameObject;        
+        Instantiate(Resources.Load("Characters/" + SaveGameController.instance.GetSelectedGameCharacter().ToString(), typeof(GameObject)) as GameObject, gliderCockpit.pilotPivotPoint, false);        
 
         boostRadiusFXController = Instantiate(CurrentGliderBuild.instance.OnGetBoostRadiusFXReference()).GetComponent<BoostRadiusFXController>();
     }
@@ -443,14 +443,14 @@ public class GliderBaseController : BaseMonoBehaviour
         //Moveback to Bezierpath area
         if (bezierPath != null && pathPoint != null && !isDestroyed)
         {
-            BezierPath.BezierPathPoint path = bezierPath.ClosestPointOnBezier(transform.position, pathPoint);
-            if (path != null)
+            BezierPath.BezierPathPoint closestPoint = bezierPath.ClosestPointOnBezier(transform.position, pathPoint);
+            if (closestPoint != null)
             {
                 Vector3 lastPosition = pathPoint.position;
                 Quaternion lastRotation = pathPoint.rotation;
-                pathPoint = path;
+                pathPoint = closestPoint;
 
-                pathPoint.position = Vector3.Lerp(lastPosition, path.position, 0.65f * currentSpeed * Time.deltaTime);
+                pathPoint.position = Vector3.Lerp(lastPosition, closestPoint.position, 0.65f * currentSpeed * Time.deltaTime);
                 if (pathPoint.distanceFromStart > 0.01f)
                 {
                     Vector3 nextPointOffset = pathPoint.position - lastPosition;
@@ -486,20 +486,20 @@ public class GliderBaseController : BaseMonoBehaviour
         {
             flyingTime += Time.deltaTime;
 
-            Vector2 calibratedAccelerometerVecotor = Vector2.zero;
+            Vector2 calibratedAccelerometerVector = Vector2.zero;
 
             if (isTiltControl && isCalibrated)
             {
-                calibratedAccelerometerVecotor = new Vector2(Input.acceleration.x - calibratedValueX, Input.acceleration.z - calibratedValueY);
+                calibratedAccelerometerVector = new Vector2(Input.acceleration.x - calibratedValueX, Input.acceleration.z - calibratedValueY);
 
-                tippingRotation.y = 1.2f * 90.0f * (calibratedAccelerometerVecotor.x * steeringFactor * userSteeringSensitivity);
-                tippingRotation.z = -45.0f * (calibratedAccelerometerVecotor.x * 2 * userSteeringSensitivity);
+                tippingRotation.y = 1.2f * 90.0f * (calibratedAccelerometerVector.x * steeringFactor * userSteeringSensitivity);
+                tippingRotation.z = -45.0f * (calibratedAccelerometerVector.x * 2 * userSteeringSensitivity);
 
 
-                if(calibratedAccelerometerVecotor.y < 0)
-                    tippingRotation.x = (-40.0f) * (calibratedAccelerometerVecotor.y * steeringFactor * userSteeringSensitivity * invertAxisY * 4);
+                if(calibratedAccelerometerVector.y < 0)
+                    tippingRotation.x = (-40.0f) * (calibratedAccelerometerVector.y * steeringFactor * userSteeringSensitivity * invertAxisY * 4);
                 else
-                    tippingRotation.x = (50.0f) * (calibratedAccelerometerVecotor.y * steeringFactor * userSteeringSensitivity * invertAxisY * -1* 2);
+                    tippingRotation.x = (50.0f) * (calibratedAccelerometerVector.y * steeringFactor * userSteeringSensitivity * invertAxisY * -1* 2);
             }
             else
             {
@@ -534,10 +534,9 @@ public class GliderBaseController : BaseMonoBehaviour
         SoundManager.instance.OnSetWindStrength(rigidbody.velocity.magnitude);
     }
 
-    private Vector3 FixAcceleration(Quaternion qut, Vector3 acceleration)
+    private Vector3 FixAcceleration(Quaternion rotation, Vector3 acceleration)
     {
-        var fixedAcceleration = qut * acceleration;
-        return fixedAcceleration;
+        return rotation * acceleration;
     }
 
     public Vector3 GetClosestPositionOnSpline()
@@ -552,8 +551,8 @@ public class GliderBaseController : BaseMonoBehaviour
 
     public float GetCurrentSpeedF()
     {
-        if (currentSpeed <= 0.25f && !isDestroyed && !isFinishReached && !isCourtineCheckStopEnabled) {
-            isCourtineCheckStopEnabled = true;
+        if (currentSpeed <= 0.25f && !isDestroyed && !isFinishReached && !isCoroutineCheckStopEnabled) {
+            isCoroutineCheckStopEnabled = true;
             StartCoroutine("CheckGliderStopped");
         }
 
@@ -586,7 +585,7 @@ public class GliderBaseController : BaseMonoBehaviour
     }
 
     private void StopCheckGliderStopped() {
-        isCourtineCheckStopEnabled = false;
+        isCoroutineCheckStopEnabled = false;
         checkStopCount = 0;
         StopCoroutine("CheckGliderStopped");
     }
@@ -642,21 +641,20 @@ public class GliderBaseController : BaseMonoBehaviour
         if (currentSpeed > maxSpeed && flyingTime > 5.0f)
             maxSpeed = currentSpeed;
 
-        Vector3 acceleretion = Vector3.zero;
+        Vector3 acceleration = Vector3.zero;
        
         
         float currentSpeedFactor = currentSpeed * 2.0f;
 
-        Vector3 lift;
         Vector3 liftDirection = Vector3.Cross(transform.forward, transform.right);
-        lift = liftDirection.normalized;
+        Vector3 lift = liftDirection.normalized;
 
         float wiggle = Mathf.InverseLerp(43, 0, currentSpeedFactor);
         var force = currentSpeedFactor * currentSpeedFactor * 0.0085f * wiggle;
-        acceleretion += force * liftFactor * Mathf.InverseLerp(40, 0, force * liftFactor) * lift;
+        acceleration += force * liftFactor * Mathf.InverseLerp(40, 0, force * liftFactor) * lift;
 
         //Compute gravity force
-        acceleretion += -9.81f * Vector3.up;
+        acceleration += -9.81f * Vector3.up;
 
         float steeringPower = Mathf.Lerp(0, 1, currentSpeed / 8.0f);
         float dragFactor = Mathf.Abs(Mathf.Min(zRotation * 0.05f, -0.005f)) * currentSpeed * currentSpeed *  0.55f * airResistanceFactor * Time.deltaTime;
@@ -672,7 +670,7 @@ public class GliderBaseController : BaseMonoBehaviour
         //Update gliders  orientation
         transform.rotation = Quaternion.Slerp(sourceRotation, pathPoint.rotation, 0.6f);
 
-        rigidbody.AddForce(forward * (currentSpeed * 0.25f + thrustFactor) + transform.right * currentXOffset * steeringPower * steeringFactor + transform.up * currentYOffset * steeringPower * steeringFactor + acceleretion);
+        rigidbody.AddForce(forward * (currentSpeed * 0.25f + thrustFactor) + transform.right * currentXOffset * steeringPower * steeringFactor + transform.up * currentYOffset * steeringPower * steeringFactor + acceleration);
 
         if(isSpeedBoosterActive)
             rigidbody.AddForce(transform.TransformDirection(speedBoostersDirection) * speedBoostersPower);
@@ -770,30 +768,30 @@ public class GliderBaseController : BaseMonoBehaviour
     {
         if (!isFinishReached)
         {
-            var enter = collision.contacts[0];
-            if(enter.otherCollider.GetComponent<GliderPart>() == null) {
-                float mag = Mathf.Abs(Vector3.Dot(transform.forward, enter.normal)) * (currentSpeed + 1 + rigidbody.velocity.magnitude);
+            var contact = collision.contacts[0];
+            if(contact.otherCollider.GetComponent<GliderPart>() == null) {
+                float mag = Mathf.Abs(Vector3.Dot(transform.forward, contact.normal)) * (currentSpeed + 1 + rigidbody.velocity.magnitude);
 
                 if (mag > 2)
-                    SoundManager.instance.PlayCrash(enter.thisCollider.transform.position, Mathf.InverseLerp(-1f, 85f, mag));
+                    SoundManager.instance.PlayCrash(contact.thisCollider.transform.position, Mathf.InverseLerp(-1f, 85f, mag));
 
                 if (isDestroyed)
                     return;
 
                 if (rigidbody.velocity.sqrMagnitude < 5.0f)
-                    OnDestroyed(mag, enter.normal);
+                    OnDestroyed(mag, contact.normal);
                 else if (mag > 0.01f)
                 {
-                    rigidbody.AddTorque(enter.normal * mag * 0.1f, ForceMode.Impulse);
+                    rigidbody.AddTorque(contact.normal * mag * 0.1f, ForceMode.Impulse);
 
-                    GliderPart part = enter.thisCollider.GetComponent<GliderPart>();
+                    GliderPart part = contact.thisCollider.GetComponent<GliderPart>();
                     if (part != null)
-                        part.OnPartCollided(mag, enter.normal);
+                        part.OnPartCollided(mag, contact.normal);
                     else
                     {
-                        if (enter.thisCollider.gameObject == gliderCockpit.gameObject)
+                        if (contact.thisCollider.gameObject == gliderCockpit.gameObject)
                         {
-                            TakeDamage(mag, enter.normal);
+                            TakeDamage(mag, contact.normal);
                         }
                     }
                 }
@@ -831,7 +829,6 @@ public class GliderBaseController : BaseMonoBehaviour
     {
         isDestroyed = true;
         CancelInvoke("MakeAttack");
-        int randomExplosionSound = 0;
 
         allowMovingWithSpline = false;
 
@@ -888,9 +885,9 @@ public class GliderBaseController : BaseMonoBehaviour
             boostRadiusFXController.DisableBoostEffect(baseBoostController.boostType);
         }
 
-        var bosterComponent = part.GetComponent<BoostImpulsableController>();
-        if (bosterComponent != null)
-            bosterComponent.RemoveImpulseField();
+        var impulsableBoost = part.GetComponent<BoostImpulsableController>();
+        if (impulsableBoost != null)
+            impulsableBoost.RemoveImpulseField();
 
 
         if (part.GetSlot().Contains(GliderSlotGroup.FrontLeftWings.ToString()))
@@ -1088,7 +1085,7 @@ public class GliderBaseController : BaseMonoBehaviour
         collectedSecretRewards.Add(reward);
     }
 
-    public List<Reward> GetCollectedSecretRewars()
+    public List<Reward> GetCollectedSecretRewards()
     {
         return collectedSecretRewards;
     }
@@ -1256,9 +1253,9 @@ public class GliderBaseController : BaseMonoBehaviour
             {
                 boost.OnStopBoost();
 
-                BoostImpulsableController bosterComponent = boost.GetComponent<BoostImpulsableController>();
-                if (bosterComponent != null)
-                    bosterComponent.RemoveImpulseField();
+                BoostImpulsableController impulsableBoost = boost.GetComponent<BoostImpulsableController>();
+                if (impulsableBoost != null)
+                    impulsableBoost.RemoveImpulseField();
             }
         }
     }

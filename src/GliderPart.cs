@@ -79,14 +79,14 @@ public class GliderPart : MonoBehaviour
             EquipmentPart part = SaveGameController.instance.GetEquipmentPart(name.Replace("(Clone)", string.Empty));
             GliderCockpit cockpit = GetComponentInParent<GliderCockpit>();
             float upFactor = Vector3.Dot(transform.right, cockpit != null ? cockpit.gameObject.transform.right : Vector3.right);
-            float cameraFactor = upFactor > 0.9f ? 1f : 0f;
+            float orientationFactor = upFactor > 0.9f ? 1f : 0f;
             if (part != null)
             {
-                return cameraFactor * ((liftBaseFactor + (liftBaseFactor * 0.06f * part.PartFusionLevel) + (liftBaseFactor * 0.14f * part.PartEvolutionLevel)));
+                return orientationFactor * ((liftBaseFactor + (liftBaseFactor * 0.06f * part.PartFusionLevel) + (liftBaseFactor * 0.14f * part.PartEvolutionLevel)));
             }
             else
             {
-                return cameraFactor * (liftBaseFactor);
+                return orientationFactor * (liftBaseFactor);
             }
         }
     }
@@ -115,14 +115,14 @@ public class GliderPart : MonoBehaviour
             EquipmentPart part = SaveGameController.instance.GetEquipmentPart(name.Replace("(Clone)", string.Empty));
             GliderCockpit cockpit = GetComponentInParent<GliderCockpit>();
             float upFactor = Vector3.Dot(transform.right, cockpit != null ? cockpit.gameObject.transform.right : Vector3.right);
-            float cameraFactor = upFactor > 0.9f || upFactor < 0.1f ? 1f : 0f;
+            float orientationFactor = upFactor > 0.9f || upFactor < 0.1f ? 1f : 0f;
             if (part != null)
             {
-                return cameraFactor * ((steeringFactor + (steeringFactor * 0.06f * part.PartFusionLevel) + (steeringFactor * 0.14f * part.PartEvolutionLevel)));
+                return orientationFactor * ((steeringFactor + (steeringFactor * 0.06f * part.PartFusionLevel) + (steeringFactor * 0.14f * part.PartEvolutionLevel)));
             }
             else
             {
-                return cameraFactor * (steeringFactor);
+                return orientationFactor * (steeringFactor);
             }
         }
     }

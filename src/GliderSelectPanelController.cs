@@ -125,20 +125,20 @@ public class GliderSelectPanelController : MonoBehaviour
 
         if (currentCenterCockpitName.Contains("Volatus"))
         {
-            DialogWindowController dWindow2 = UIHelper.CreateDialogWindow(LanguageManager.Instance.GetTextValue("Info.ThisGliderIsVolatus"));
-            dWindow2.HideCloseButton();
+            DialogWindowController dWindow = UIHelper.CreateDialogWindow(LanguageManager.Instance.GetTextValue("Info.ThisGliderIsVolatus"));
+            dWindow.HideCloseButton();
         }
         else if (currentCenterCockpitName.Contains("Falcon"))
         {
-            DialogWindowController dWindow2 = UIHelper.CreateDialogWindow(LanguageManager.Instance.GetTextValue("Info.ThisGliderIsQROnly"));
-            dWindow2.HideCloseButton();
+            DialogWindowController dWindow = UIHelper.CreateDialogWindow(LanguageManager.Instance.GetTextValue("Info.ThisGliderIsQROnly"));
+            dWindow.HideCloseButton();
         } else {
             string[] unlockPrice = XMLGameConfigReader.GetCockpitUnlockPrice(currentCenterCockpitName);
-            string code = LanguageManager.Instance.GetTextValue("Info.DoYouWantToUnlock")
+            string message = LanguageManager.Instance.GetTextValue("Info.DoYouWantToUnlock")
                                                 .Replace("{name}", LanguageManager.Instance.GetTextValue("COCKPIT." + currentCenterCockpitName))
                                                 .Replace("{price}", unlockPrice[0])
                                                 .Replace("{currency}", LanguageManager.Instance.GetTextValue("CURRENCY." + unlockPrice[1]));
-            DialogWindowController dWindow = UIHelper.CreateDialogWindow(code);
+            DialogWindowController dWindow = UIHelper.CreateDialogWindow(message);
             dWindow.HideCloseButton();
             dWindow.HideOkButton();
             dWindow.ShowDialogButtons();

@@ -216,8 +216,8 @@ public class LeaderboardController : MonoBehaviour
         yield return new WaitForSeconds(delay);
 
         float verticalPosition = 1.0f;
-        int hidenItemsInList = rankingSize - Mathf.RoundToInt(scrollView.GetComponent<RectTransform>().sizeDelta.y / ITEM_SIZE);
-        float scrollUnit = 1.0f / Mathf.Max(1, hidenItemsInList);
+        int hiddenItemsInList = rankingSize - Mathf.RoundToInt(scrollView.GetComponent<RectTransform>().sizeDelta.y / ITEM_SIZE);
+        float scrollUnit = 1.0f / Mathf.Max(1, hiddenItemsInList);
         float destPosition = Mathf.Clamp01(1.0f - (scrollUnit * (userPosition - 1)));
 
         while (currentAnimationTime < timeInSeconds)

@@ -52,7 +52,7 @@ public class LevelController : MonoBehaviour
             {
                 if(i == currentChapterNumber && isChallengeAvailable != false)
                 {
-                    levelChapters[i].challengesChapterParent.gameObject.SetActive(true);
+                    levelChapters[i].challengesChapterParent.SetActive(true);
                     for (int j = 0; j < levelChapters[i].levelChallenges.Length; j++)
                     {
                         if (j == currentChallengeNumber)

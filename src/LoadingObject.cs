@@ -20,14 +20,14 @@ public class LoadingObject : MonoBehaviour
 
     private bool isErrorLoadingSave = false;
 
-    private AsyncOperation gameLevelLoader;
+    private AsyncOperation menuSceneLoader;
 
     void Awake()
     {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         if (Application.platform == RuntimePlatform.Android)
         {
-            SpectralPermissionGranter.PermissionRequestCallback += OnPermisssionCallback;
+            SpectralPermissionGranter.PermissionRequestCallback += OnPermissionCallback;
             SpectralPermissionGranter.GrantPermission(SpectralPermissionGranter.EAndroidPermission.WRITE_EXTERNAL_STORAGE);
         }
         else
@@ -92,9 +92,9 @@ public class LoadingObject : MonoBehaviour
                 SaveGameController.CleanupSaves();
             }
             SocialServicesController.instance.Init();
-            gameLevelLoader = SceneManager.LoadSceneAsync("MainMenu");
+            menuSceneLoader = SceneManager.LoadSceneAsync("MainMenu");
 
-            gameLevelLoader.allowSceneActivation = false;
+            menuSceneLoader.allowSceneActivation = false;
         }
         catch (System.Exception)
         {
@@ -127,8 +127,8 @@ public class LoadingObject : MonoBehaviour
 
         isErrorLoadingSave = false;
 
-        gameLevelLoader = SceneManager.LoadSceneAsync("MainMenu");
-        gameLevelLoader.allowSceneActivation = false;
+        menuSceneLoader = SceneManager.LoadSceneAsync("MainMenu");
+        menuSceneLoader.allowSceneActivation = false;
     }
 
     public void OnIntroFinished()
@@ -142,7 +142,7 @@ public class LoadingObject : MonoBehaviour
         if (!isStartedLoadingMenu && isPermissionGranted && isIntroFinished && isObbLoaded && !isErrorLoadingSave)
         {
             isStartedLoadingMenu = true;
-            SpectralPermissionGranter.PermissionRequestCallback -= OnPermisssionCallback;
+            SpectralPermissionGranter.PermissionRequestCallback -= OnPermissionCallback;
             ShowBlackCover();
         }
     }
@@ -155,7 +155,7 @@ public class LoadingObject : MonoBehaviour
 
     private void OnCoverAnimationComplete()
     {
-        gameLevelLoader.allowSceneActivation = true;
+        menuSceneLoader.allowSceneActivation = true;
     }
 
     public void OnSkipButtonClicked()
@@ -164,7 +164,7 @@ public class LoadingObject : MonoBehaviour
         introPanelController.OnSkipIntro();
     }
 
-    private void OnPermisssionCallback(bool granted)
+    private void OnPermissionCallback(bool granted)
     {
         if (granted)
         {

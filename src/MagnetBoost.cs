@@ -39,14 +39,14 @@ public class MagnetBoost : BoostImpulsableController
                 Vector3 dirVector = tr.position - transform.position;
                 float dist = dirVector.magnitude;
 
-                float dropOfFactor = (boostRadius / dist) * 0.5f;
+                float dropOffFactor = (boostRadius / dist) * 0.5f;
 
-                float step = dropOfFactor * boostPower * Time.deltaTime;
+                float step = dropOffFactor * boostPower * Time.deltaTime;
 
                 tr.position = Vector3.MoveTowards(tr.position, transform.position, step);
 
                 if (dirVector.normalized != Vector3.zero)
-                    tr.rotation = Quaternion.Slerp(tr.rotation, Quaternion.LookRotation(dirVector.normalized), (dropOfFactor * 2f) * Time.deltaTime);
+                    tr.rotation = Quaternion.Slerp(tr.rotation, Quaternion.LookRotation(dirVector.normalized), (dropOffFactor * 2f) * Time.deltaTime);
             }
         }
         

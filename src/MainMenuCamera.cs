@@ -51,7 +51,6 @@ public class MainMenuCamera : MonoBehaviour
 
         mainCamera = Camera.main;
         screenFactor = new float[2];
-        Vector3 mainCameraCenter = mainCamera.transform.position + mainCamera.transform.forward * 0.1f;
         screenFactor[0] = 800.0f / Screen.width;
         screenFactor[1] = 600.0f / Screen.height;
         diagonalFactor = (float)Screen.width / (float)Screen.height;
@@ -198,9 +197,9 @@ public class MainMenuCamera : MonoBehaviour
     }
 #endregion
 #region Callbacks
-    private void OnTopFloorSwiped(bool direction)
+    private void OnTopFloorSwiped(bool toTheRight)
     {
-        mainMenuController.OnTopLevelGliderSwitched(direction);
+        mainMenuController.OnTopLevelGliderSwitched(toTheRight);
     }
 
     public void OnMenuStateChanged(CameraMenuStates newMenuState)
@@ -283,9 +282,9 @@ public class MainMenuCamera : MonoBehaviour
         animatorController.SetInteger("CameraState", 1);
     }
 
-    private void OnAnimatorStateEnter(CameraMenuStates stateName)
+    private void OnAnimatorStateEnter(CameraMenuStates newState)
     {
-        menuState = stateName;
+        menuState = newState;
 
         switch (menuState)
         {

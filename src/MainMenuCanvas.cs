@@ -435,7 +435,7 @@ public class MainMenuCanvas : MonoBehaviour
         // We try to advance to the new country. If we are on the last one, we just display a message
         if (PlayerPrefs.GetString("ProjectV.CountryCompleted", string.Empty).CompareTo(string.Empty) > 0)
         {
-            bool newCountryUnlocked = PlayerPrefs.GetInt("ProjectV.CountryUnlocked", 0) != 0 ? true : false;
+            bool newCountryUnlocked = PlayerPrefs.GetInt("ProjectV.CountryUnlocked", 0) != 0;
             playWindowPanel.GetComponent<PlayWindowPanelController>().SelectNextCountry(PlayerPrefs.GetString("ProjectV.CountryCompleted"), newCountryUnlocked);
         }
 

@@ -20,7 +20,7 @@ public class MainMenuController : MonoBehaviour
 	private MainMenuCanvas mainMenuCanvas;
 
 	private UpgradePartsWindowPanel upgradePartsWindowPanel;
-    private AdventureClubWindowPanel adventrueClubWindowPanel;
+    private AdventureClubWindowPanel adventureClubWindowPanel;
 
     private ShopWindowPanel shopWindowPanel;
 
@@ -62,7 +62,7 @@ public class MainMenuController : MonoBehaviour
         shopWindowPanel = mainMenuCanvas.shopWindowPanel.GetComponent<ShopWindowPanel>();
 
         upgradePartsWindowPanel = mainMenuCanvas.upgradeWindowPanel.GetComponent<UpgradePartsWindowPanel>();
-        adventrueClubWindowPanel = mainMenuCanvas.adventureClubWindowPanel.GetComponent<AdventureClubWindowPanel>();
+        adventureClubWindowPanel = mainMenuCanvas.adventureClubWindowPanel.GetComponent<AdventureClubWindowPanel>();
         
 		currentSelectedSlotGroup = GliderSlotGroup.None;
 
@@ -77,7 +77,7 @@ public class MainMenuController : MonoBehaviour
         mainMenuCanvas.OnSetMainMenuController(this);
 		shopWindowPanel.OnSetMainMenuController(this);
 		upgradePartsWindowPanel.OnSetMainMenuController(this);
-        adventrueClubWindowPanel.OnSetMainMenuController(this);
+        adventureClubWindowPanel.OnSetMainMenuController(this);
 		
 		SoundManager.instance.PlayMenuMusic();
 
@@ -348,7 +348,7 @@ public class MainMenuController : MonoBehaviour
 			CurrentGliderBuild.instance.OnSetGliderPart(currentSelectedSlotGroup, currentSelectedSlotNumber, partName);
 
 			// refresh current part
-			GameObject gliderPartRef = Instantiate(CurrentGliderBuild.instance.OnGetGliderPartReference(currentSelectedSlotGroup, currentSelectedSlotNumber)) as GameObject;
+			GameObject gliderPartRef = Instantiate(CurrentGliderBuild.instance.OnGetGliderPartReference(currentSelectedSlotGroup, currentSelectedSlotNumber));
 			gliderPartRef.name = partName;
 			gliderPartRef.GetComponent<GliderPart>().OnInitPart(null, currentSelectedSlotGroup.ToString() + currentSelectedSlotNumber.ToString(), currentSelectedSlotTransform);
 			StartCoroutine("OnAnimateSelectedSlot");
