@@ -32,7 +32,7 @@ public class MenuTrolleysController : MonoBehaviour {
         //Create trolleys
         for (int trolleyIndex = 0; trolleyIndex < trolleys.Length; trolleyIndex++)
         {
-            trolleys[trolleyIndex] = Instantiate(trolleyPrefab) as GameObject;
+            trolleys[trolleyIndex] = Instantiate(trolleyPrefab);
             trolleys[trolleyIndex].transform.SetParent(this.transform);
             trolleys[trolleyIndex].transform.localPosition = trolleyPrefab.transform.position;
             trolleys[trolleyIndex].transform.localRotation = Quaternion.identity;
@@ -80,7 +80,7 @@ public class MenuTrolleysController : MonoBehaviour {
         for (int gliderIndex = 0; gliderIndex < gliderCockpits.Length; gliderIndex++)
         {
             CurrentGliderBuild.instance.OnSetCurrentCockpit(SaveGameController.instance.GetGliderCockpit(gliderIndex));
-            gliderCockpits[gliderIndex] = Instantiate(CurrentGliderBuild.instance.OnGetGliderCockpitReference(true)) as GameObject;
+            gliderCockpits[gliderIndex] = Instantiate(CurrentGliderBuild.instance.OnGetGliderCockpitReference(true));
 
             if (gliderIndex == leftGliderIndex)
             {
@@ -282,21 +282,21 @@ public class MenuTrolleysController : MonoBehaviour {
             return;
         }
 
-        int oustideGliderIndex = direction < 0 ? centerGlider - 1 : (centerGlider + 1) % gliderCockpits.Length;
+        int outsideGliderIndex = direction < 0 ? centerGlider - 1 : (centerGlider + 1) % gliderCockpits.Length;
 
-        if (oustideGliderIndex < 0)
+        if (outsideGliderIndex < 0)
         {
-           oustideGliderIndex = gliderCockpits.Length - 1;
+           outsideGliderIndex = gliderCockpits.Length - 1;
         }
         int swapGliderIndex = direction < 0 ? (centerGlider + 2) % gliderCockpits.Length : centerGlider - 2;
         if (swapGliderIndex < 0)
         {
             swapGliderIndex = gliderCockpits.Length - Mathf.Abs(swapGliderIndex);
         }
-        gliderCockpits[oustideGliderIndex].transform.SetParent(this.transform);
-        gliderCockpits[oustideGliderIndex].SetActive(false);
+        gliderCockpits[outsideGliderIndex].transform.SetParent(this.transform);
+        gliderCockpits[outsideGliderIndex].SetActive(false);
 
-        string gliderCockpitName = SaveGameController.instance.GetGliderCockpit(oustideGliderIndex);
+        string gliderCockpitName = SaveGameController.instance.GetGliderCockpit(outsideGliderIndex);
         if ( ( gliderCockpitName.CompareTo( "C.Falcon" ) == 0 && !SaveGameController.instance.IsCockpitUnlocked(gliderCockpitName) ) && whiteSheetFalcon != null)
         {
             whiteSheetFalcon.transform.SetParent(this.transform);
@@ -425,14 +425,14 @@ public class MenuTrolleysController : MonoBehaviour {
         mainMenuController.OnActivateGameLevel();
     }
 
-    public GameObject ExcludeRenderCockpit(bool dontDestoryOnLoad)
+    public GameObject ExcludeRenderCockpit(bool dontDestroyOnLoad)
     {
         GameObject curGliderCockpit = gliderCockpits[SaveGameController.instance.GetLastActiveGliderIndex()];
         tempParent = curGliderCockpit.transform.parent;
         tempRotation = curGliderCockpit.transform.rotation;
         curGliderCockpit.transform.parent = null;
         curGliderCockpit.tag = "Glider";
-        if (dontDestoryOnLoad)
+        if (dontDestroyOnLoad)
         {
             DontDestroyOnLoad(curGliderCockpit);
         }

@@ -438,9 +438,9 @@ public class MenuTutorialController : MonoBehaviour
 
     void PlayAnimationOnSomeObject(string objectName, string animName)
     {
-        GameObject anim = GameObject.Find(objectName);
-        if (anim != null)
-            anim.GetComponent<Animator>().Play(animName);
+        GameObject animatedObject = GameObject.Find(objectName);
+        if (animatedObject != null)
+            animatedObject.GetComponent<Animator>().Play(animName);
     }
     
     void SendEventToSomeObject(string objectName, string eventName, string param = "")
@@ -467,11 +467,11 @@ public class MenuTutorialController : MonoBehaviour
 
         for (int i = 0; i < rootObjects.Length; i++)
 		{
-			string[] objectSceneName = pathToTheObject.Split ('/');
+			string[] pathParts = pathToTheObject.Split ('/');
 
-			if (string.Compare (rootObjects[i].gameObject.name, objectSceneName[0]) == 0)
+			if (string.Compare (rootObjects[i].gameObject.name, pathParts[0]) == 0)
 			{
-				rootObjects[i].transform.Find (pathToTheObject.Replace (objectSceneName[0] + "/", string.Empty)).SetParent (null);
+				rootObjects[i].transform.Find (pathToTheObject.Replace (pathParts[0] + "/", string.Empty)).SetParent (null);
 			}
 		}
 	}
@@ -687,15 +687,15 @@ public class MenuTutorialController : MonoBehaviour
         float currentTime = 0.0f;
         float animTime = 0.25f;
 
-        float initXValue = direction > 0.0f ? 0.0f : 1.0f;
-        float finalXValue = direction > 0.0f ? 1.0f : 0.0f;
+        float startAlpha = direction > 0.0f ? 0.0f : 1.0f;
+        float endAlpha = direction > 0.0f ? 1.0f : 0.0f;
 
         do
         {
             currentTime += Time.unscaledDeltaTime;
             float percent = Mathf.Clamp01(currentTime / animTime);
 
-            activeWindowCanvasGroup.alpha = Mathf.Lerp(initXValue, finalXValue, percent * percent);
+            activeWindowCanvasGroup.alpha = Mathf.Lerp(startAlpha, endAlpha, percent * percent);
 
             yield return null;
 

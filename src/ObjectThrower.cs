@@ -18,7 +18,7 @@ public class ObjectThrower : MonoBehaviour {
     public int poolSize = 6;
 
     private GameObject[] ammoPool;
-    private float lastThrowTime = 0.0f;
+    private float timeSinceLastThrow = 0.0f;
     private int lastThrowIndex = 0;
 
     private Color gizmosColor = Color.yellow;
@@ -28,13 +28,13 @@ public class ObjectThrower : MonoBehaviour {
         ammoPool = new GameObject[poolSize];
         for (int i = 0; i < poolSize; i++)
         {
-            ammoPool[i] = (GameObject)Instantiate(ammoObject, transform, false);
+            ammoPool[i] = Instantiate(ammoObject, transform, false);
             ammoPool[i].transform.position = transform.position;
             ammoPool[i].transform.localScale *= scaleFactor + (Random.Range(0f, 1f)) * randomScaleFactor;
 
-            ammoPool[i].gameObject.SetActive(false);
+            ammoPool[i].SetActive(false);
         }
-        lastThrowTime = throwFrequency;
+        timeSinceLastThrow = throwFrequency;
     }
 
     public void OnSetActive(bool bActive)
@@ -46,11 +46,11 @@ public class ObjectThrower : MonoBehaviour {
     {
         if (isActive)
         {
-            lastThrowTime += Time.deltaTime;
+            timeSinceLastThrow += Time.deltaTime;
         
-            if (lastThrowTime >= throwFrequency)
+            if (timeSinceLastThrow >= throwFrequency)
             {
-                lastThrowTime -= throwFrequency;
+                timeSinceLastThrow -= throwFrequency;
 
                 Rigidbody throwableRigidBody = ammoPool[lastThrowIndex].GetComponent<Rigidbody>();
                 throwableRigidBody.angularVelocity = Vector3.zero;
@@ -62,17 +62,17 @@ public class ObjectThrower : MonoBehaviour {
                     Random.insideUnitSphere * randomDirectionFactor, ForceMode.Impulse);
                 throwableRigidBody.AddTorque(Vector3.one * throwAngularSpeed, ForceMode.Impulse);
 
-                lastThrowTime += throwFrequency * Random.Range(0f, 1f) * randomFrequencyFactor;
+                timeSinceLastThrow += throwFrequency * Random.Range(0f, 1f) * randomFrequencyFactor;
 
                 lastThrowIndex = (lastThrowIndex + 1) % poolSize;
 
-                ammoPool[lastThrowIndex].gameObject.SetActive(false);
+                ammoPool[lastThrowIndex].SetActive(false);
             }
         }
 
         for (int i = 0; i < ammoPool.Length; i++)
         {
-            if (ammoPool[i].gameObject.activeSelf)
+            if (ammoPool[i].activeSelf)
             {
                 ammoPool[i].GetComponent<Rigidbody>().AddForce(Vector3.down * gravityFactor);
             }

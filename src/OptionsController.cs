@@ -194,38 +194,38 @@ public class OptionsController : MonoBehaviour
     // suffixe de langue du système
     public static string GetSystemLangSuffix (string currentLanguage)
     {
-    	string sfx = "en";
+    	string suffix = "en";
 
         if (currentLanguage.CompareTo (SystemLanguage.French.ToString ()) == 0)
-            sfx = "fr";
+            suffix = "fr";
         else if (currentLanguage.CompareTo (SystemLanguage.German.ToString ()) == 0)
-            sfx = "de";
+            suffix = "de";
         else if (currentLanguage.CompareTo (SystemLanguage.Chinese.ToString ()) == 0 ||
         		currentLanguage.CompareTo (SystemLanguage.ChineseSimplified.ToString ()) == 0 ||
         		currentLanguage.CompareTo (SystemLanguage.ChineseTraditional.ToString ()) == 0 )
-            sfx = "zh-CN";
+            suffix = "zh-CN";
         else if (currentLanguage.CompareTo (SystemLanguage.Japanese.ToString ()) == 0)
-            sfx = "ja";
+            suffix = "ja";
         else if (currentLanguage.CompareTo (SystemLanguage.Russian.ToString ()) == 0)
-            sfx = "ru";
+            suffix = "ru";
         else if (currentLanguage.CompareTo (SystemLanguage.Spanish.ToString ()) == 0)
-            sfx = "es";
+            suffix = "es";
 
-		return sfx;
+		return suffix;
     }
 
 
     // suffixe de langue pour les documents
     public static string GetDocsLangSuffix (string currentLanguage)
     {
-    	string sfx = "EN";
+    	string suffix = "EN";
 
         if (currentLanguage.CompareTo (SystemLanguage.French.ToString ()) == 0)
-            sfx = "FR";
+            suffix = "FR";
         else if (currentLanguage.CompareTo (SystemLanguage.German.ToString ()) == 0)
-            sfx = "DE";
+            suffix = "DE";
 
-		return sfx;
+		return suffix;
     }
 
 

@@ -58,9 +58,9 @@ public class PlayWindowPanelController : MonoBehaviour {
         buyInfoPanel.OnBuyResumingChapter += OnBuyCheckpoint;
         buyInfoPanel.OnGoToShopClick += OnGoToShopClick;
         
-        string lastSelectedLevel = PlayerPrefs.GetString("ProjectV.SelectedCountry", string.Empty);
-        if(lastSelectedLevel.CompareTo(string.Empty) == 1) {
-            SelectSpecificCountry(lastSelectedLevel);
+        string lastSelectedCountry = PlayerPrefs.GetString("ProjectV.SelectedCountry", string.Empty);
+        if(lastSelectedCountry.CompareTo(string.Empty) == 1) {
+            SelectSpecificCountry(lastSelectedCountry);
         }
 
         CheckLevelProgress();
@@ -128,11 +128,7 @@ public class PlayWindowPanelController : MonoBehaviour {
             }
             else {
                 Image img = countryListContent.GetChild(i).GetChild(1).GetComponent<Image>();
-                Color colToSet = img.color;
-
-                colToSet = disabledColor;
-
-                img.color = colToSet;
+                img.color = disabledColor;
 
                 countryListContent.GetChild(i).GetChild(2).gameObject.SetActive(true);
             }
@@ -301,7 +297,7 @@ public class PlayWindowPanelController : MonoBehaviour {
 
                 if (showAnimationUnlockCountry) {
                     animationUnlock = Instantiate(Resources.Load("UI/LockAnimation") as GameObject, 
-                        countryListContent.Find(menuCountries[i + 1].countryName).GetChild(0).transform, false);
+                        countryListContent.Find(menuCountries[i + 1].countryName).GetChild(0), false);
 
                     if (i >= 3) {
                         needAnimateList = true;

@@ -94,7 +94,7 @@ public class PostcardController : MonoBehaviour {
 
             newReward.GetComponent<RectTransform>().anchorMin = new Vector2(0f, 1f);
             newReward.GetComponent<RectTransform>().anchorMax = new Vector2(0f, 1f);
-            newReward.GetComponent<RectTransform>().anchoredPosition = new Vector2(25f, (float)(i * -height - shift));
+            newReward.GetComponent<RectTransform>().anchoredPosition = new Vector2(25f, i * -height - shift);
             newReward.GetComponent<RectTransform>().localScale = new Vector2(0.8f, 0.8f);
 
             newReward.transform.Find("PartNameText").GetComponent<Text>().text = SmartLocalization.LanguageManager.Instance.GetTextValue(rewards[i].item.GetComponent<ItemControllerComponent>().item.type.ToString() + "." + rewards[i].item.name);
@@ -104,7 +104,7 @@ public class PostcardController : MonoBehaviour {
             SwapFonts.SwapFontsOnSpecificComponent(newReward.transform.Find("PartNameText").gameObject, 0.8f, string.Empty);
             SwapFonts.SwapFontsOnSpecificComponent(newReward.transform.Find("Count/CountText").gameObject, 0.8f, string.Empty);
 
-            GameObject symbol = UIHelper.SwapSymbol(newReward.transform, "Symbol", rewards[i].item);
+            UIHelper.SwapSymbol(newReward.transform, "Symbol", rewards[i].item);
 
             if (rewards[i].item.GetComponent<ItemControllerComponent>().item.type == ItemType.CHARACTER_EVOLUTION) {
                 UIHelper.SetEvolutionUILook(newReward, rewards[i].item.name);

@@ -34,7 +34,7 @@ public class ProgressFlightPanelController : MonoBehaviour
     Vector3 startPos;
     float totalDistance;
     List<BezierPath> points;
-    int levelChecked;
+    int currentChapter;
 
     /// <summary>
     /// Current segment runs from points[distanceIndex - 1] to points[distanceIndex].
@@ -61,12 +61,11 @@ public class ProgressFlightPanelController : MonoBehaviour
     public void Init(LevelController lc)
     {
         levelController = lc;
-        levelChecked = levelController.GetCurrentChapter();
+        currentChapter = levelController.GetCurrentChapter();
         points = levelController.GetPathSplinePoints();
         startPos = points[0].transform.position;
         endPos = points[points.Count - 1].transform.position;
         totalDistance = 0f;
-        Vector3 tmpPos = points[0].transform.position;
         for(int i=1; i < points.Count; i++)
         {
             totalDistance += Vector3.Distance(points[i].transform.position, points[i - 1].transform.position); ;
@@ -93,9 +92,9 @@ public class ProgressFlightPanelController : MonoBehaviour
             checkpoints[i - 1].anchoredPosition = new Vector2(0, initHandlePosition - ((initHandlePosition - maxHandlePosition) * prc));
             // Chapters below the current one are lit, and the handle is snapped to the current
             // chapter's checkpoint.
-            if (levelChecked > i-1)
+            if (currentChapter > i-1)
                 HighlightCheckpoint(i-1);
-            if (levelChecked == i)
+            if (currentChapter == i)
             {
                 float handleY = initHandlePosition - ((initHandlePosition - maxHandlePosition) * accumulationPrc);
                 progressHandle.anchoredPosition = new Vector2(0, handleY);
@@ -148,15 +147,15 @@ public class ProgressFlightPanelController : MonoBehaviour
         if (!gameplayMainCanvas.GetGliderReachedFinish())
         {
             tfSpeed.text = "" + gameplayMainCanvas.GetGliderSpeed();
-            int tmpDistance = Mathf.RoundToInt(gameplayMainCanvas.GetGliderDistance());
+            int distanceMeters = Mathf.RoundToInt(gameplayMainCanvas.GetGliderDistance());
             // Splits whole meters into kilometers and a zero-padded remainder. For example, 12345
             // shows "12" and "345", while 7 shows an empty kilometer field and "007".
-            if (tmpDistance / 1000 == 0)
+            if (distanceMeters / 1000 == 0)
                 tfDistanceKilometers.text = string.Empty;
             else
-                tfDistanceKilometers.text = "" + (tmpDistance / 1000);
+                tfDistanceKilometers.text = "" + (distanceMeters / 1000);
             
-            tfDistanceMeters.text = "" + ((tmpDistance) % 1000).ToString("000");
+            tfDistanceMeters.text = (distanceMeters % 1000).ToString("000");
         }
     }
 

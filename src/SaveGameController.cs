@@ -183,8 +183,7 @@ public class SaveGameController : MonoBehaviour {
 				byte[] buffer = new byte[fs.Length];
 				fs.Read(buffer, 0, buffer.Length);
 				MemoryStream destream = new MemoryStream(Decrypt(buffer));
-				SerializableGliderBuild obj = (SerializableGliderBuild)bf.Deserialize (destream);
-				return obj;
+				return (SerializableGliderBuild)bf.Deserialize (destream);
 			}
 		}
 		return null;
@@ -226,8 +225,7 @@ public class SaveGameController : MonoBehaviour {
 				byte[] buffer = new byte[fs.Length];
 				fs.Read(buffer, 0, buffer.Length);
 				MemoryStream destream = new MemoryStream(Decrypt(buffer));
-				SerializableGameData obj = (SerializableGameData)bf.Deserialize (destream);
-				return obj;
+				return (SerializableGameData)bf.Deserialize (destream);
 			}
 		}
 		return null;
@@ -402,20 +400,20 @@ public class SaveGameController : MonoBehaviour {
 					}
 				}
 			}else if( reward.item.name.Contains("Boost") ) { // jeœli booster
-				bool _change = false;
+				bool isBoosterPlaced = false;
 				foreach(GliderSlots slots in currentSlots) {
 					if(slots.slotGroup == GliderSlotGroup.Boosters) {	 
 						for(int i = 0; i < slots.slots.Length; i++) { // policz ile jest slotów na boostery
-							if(!_change) {
+							if(!isBoosterPlaced) {
 								if(!CurrentGliderBuild.instance.currentBuild.ContainsKey(slots.slotGroup)) { //jeœli brak jest czci, zabuduj booster
 									CurrentGliderBuild.instance.OnSetGliderPart(slots.slotGroup, i, reward.item.name);
 									instance.RemovePartFromEquipment(reward.item.name, 1);
-									_change = true;
+									isBoosterPlaced = true;
 								}else { // jeœli jest boster jakiœ znalezio
 									if(CurrentGliderBuild.instance.OnGetGliderPartReference(slots.slotGroup, i) == null) { // jeœli nie ma u¿ytego boostera to nie dodaje ale ustawia
 										CurrentGliderBuild.instance.OnSetGliderPart(slots.slotGroup, i, reward.item.name);
 										instance.RemovePartFromEquipment(reward.item.name, 1);
-										_change = true;
+										isBoosterPlaced = true;
 									}
 								}
 							}
